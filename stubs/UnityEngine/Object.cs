@@ -1,0 +1,194 @@
+// Plain stand-in for Unity's object model: Object (with Unity's null rule), Component, Behaviour,
+// MonoBehaviour, GameObject, the inspector attributes. Instantiate clones a hierarchy and remaps
+// the references that point inside it, as Unity does.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
+
+	public class Object
+	{
+		internal bool destroyed;
+		string _name = "";
+		public virtual string name { get => _name; set => _name = value; }
+		public HideFlags hideFlags { get; set; }
+
+		static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
+		public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
+		public static bool operator !=(Object a, Object b) => !(a == b);
+		public static implicit operator bool(Object o) => !IsNull(o);
+		public override bool Equals(object o) => o is Object ob ? this == ob : o == null && destroyed;
+		public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+		public int GetInstanceID() => GetHashCode();
+		public override string ToString() => name;
+
+		public static void Destroy(Object obj) { Destroy(obj, 0); }
+		public static void Destroy(Object obj, float t) { if (obj != null) Engine.ScheduleDestroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
+		public static void DontDestroyOnLoad(Object obj) { }
+
+		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+		public static Object FindObjectOfType(Type t) => Engine.AllComponents().FirstOrDefault(c => t.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
+		public static T[] FindObjectsOfType<T>() where T : Object => Engine.AllComponents().Where(c => c is T && c.gameObject.activeInHierarchy).Cast<T>().ToArray();
+
+		public static Object Instantiate(Object original) => Engine.Clone(original, null, null, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation, null);
+		public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, null, null, parent);
+		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation, null);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, null, null, parent);
+	}
+
+	public class Component : Object
+	{
+		internal GameObject go;
+		public GameObject gameObject => go;
+		public Transform transform => go.transform;
+		public override string name { get => go.name; set => go.name = value; }
+		public string tag { get => go.tag; set => go.tag = value; }
+		public bool CompareTag(string t) => go.tag == t;
+		public T GetComponent<T>() => go.GetComponent<T>();
+		public Component GetComponent(Type t) => go.GetComponent(t);
+		public T[] GetComponents<T>() => go.GetComponents<T>();
+		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
+		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
+		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
+		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+		public void SendMessage(string method) { go.SendMessage(method); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool _enabled = true;
+		public bool enabled { get => _enabled; set { if (_enabled != value) { _enabled = value; Engine.EnabledChanged(this); } } }
+		public bool isActiveAndEnabled => _enabled && go.activeInHierarchy;
+	}
+
+	public class Coroutine
+	{
+		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal MonoBehaviour owner;
+		internal object waiting;
+		internal float resumeAt;
+		internal bool done;
+	}
+
+	public class YieldInstruction { }
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken, started;
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+		public void Invoke(string method, float time) { StartCoroutine(Engine.InvokeLater(this, method, time)); }
+		public static void print(object message) { Debug.Log(message); }
+	}
+
+	public class GameObject : Object
+	{
+		internal List<Component> components = new List<Component>();
+		internal bool activeSelf_ = true;
+		internal bool isPrefab;
+		public string tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] types)
+		{
+			this.name = name;
+			Engine.Register(this);
+			AddComponent(typeof(Transform));
+			foreach (Type t in types) AddComponent(t);
+		}
+		internal GameObject(string name, bool rect)
+		{
+			this.name = name;
+			Engine.Register(this);
+			AddComponent(rect ? typeof(RectTransform) : typeof(Transform));
+		}
+
+		public Transform transform => (Transform)components[0];
+		public GameObject gameObject => this;
+		public bool activeSelf => activeSelf_;
+		public bool activeInHierarchy => activeSelf_ && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public bool CompareTag(string t) => tag == t;
+
+		public void SetActive(bool value)
+		{
+			if (activeSelf_ == value) return;
+			activeSelf_ = value;
+			Engine.ActiveChanged(this);
+		}
+
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(Type t)
+		{
+			Component c = (Component)Activator.CreateInstance(t, true);
+			c.go = this;
+			components.Add(c);
+			Engine.ComponentAdded(c);
+			return c;
+		}
+
+		public T GetComponent<T>() { foreach (Component c in components) if (c is T t) return t; return default; }
+		public Component GetComponent(Type t) => components.FirstOrDefault(t.IsInstanceOfType);
+		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+
+		internal IEnumerable<GameObject> Descendants(bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy) yield break;
+			yield return this;
+			foreach (Transform child in transform.children.ToList())
+				foreach (GameObject g in child.gameObject.Descendants(includeInactive)) yield return g;
+		}
+
+		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			foreach (GameObject g in Descendants(includeInactive))
+				foreach (Component c in g.components) if (c is T t) return t;
+			return default;
+		}
+		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+		public T[] GetComponentsInChildren<T>(bool includeInactive) => Descendants(includeInactive).SelectMany(g => g.components.OfType<T>()).ToArray();
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+				if (t.gameObject.activeInHierarchy)
+					foreach (Component c in t.gameObject.components) if (c is T r) return r;
+			return default;
+		}
+
+		public void SendMessage(string method)
+		{
+			foreach (MonoBehaviour m in components.OfType<MonoBehaviour>().ToList()) Engine.Call(m, method);
+		}
+
+		public static GameObject Find(string name) => Engine.Objects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+		public static GameObject FindGameObjectWithTag(string tag) => Engine.Objects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
+	}
+
+	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string t) { } }
+	[AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+}

@@ -1,0 +1,92 @@
+// Plain stand-in for Unity's Transform and RectTransform: a parent/child hierarchy with local and
+// world position, rotation and scale.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parent_;
+		internal List<Transform> children = new List<Transform>();
+		public Vector3 localPosition = Vector3.zero;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		public Transform parent { get => parent_; set => SetParent(value, true); }
+		public Transform root => parent_ == null ? this : parent_.root;
+		public int childCount => children.Count;
+		public Transform GetChild(int i) => children[i];
+		public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
+
+		public Transform Find(string n)
+		{
+			foreach (Transform c in children) if (c.name == n) return c;
+			return null;
+		}
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			Vector3 pos = position, scale = lossyScale;
+			Quaternion rot = rotation;
+			parent_?.children.Remove(this);
+			parent_ = p;
+			p?.children.Add(this);
+			if (worldPositionStays)
+			{
+				rotation = rot;
+				position = pos;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			}
+			Engine.ActiveChanged(gameObject);
+		}
+		static float Div(float a, float b) => b == 0 ? 0 : a / b;
+
+		public Vector3 position
+		{
+			get => parent_ == null ? localPosition : parent_.TransformPoint(localPosition);
+			set => localPosition = parent_ == null ? value : parent_.InverseTransformPoint(value);
+		}
+		public Quaternion rotation
+		{
+			get => parent_ == null ? localRotation : parent_.rotation * localRotation;
+			set => localRotation = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value;
+		}
+		public Vector3 lossyScale => parent_ == null ? localScale : Vector3.Scale(parent_.lossyScale, localScale);
+		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+		public Vector3 up => rotation * Vector3.up;
+		public Vector3 right => rotation * Vector3.right;
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 local = localRotation * Vector3.Scale(localScale, p) + localPosition;
+			return parent_ == null ? local : parent_.TransformPoint(local);
+		}
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			if (parent_ != null) p = parent_.InverseTransformPoint(p);
+			p = Quaternion.Inverse(localRotation) * (p - localPosition);
+			return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
+		}
+		public Vector3 TransformDirection(Vector3 d) => rotation * d;
+		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+
+		public void Translate(Vector3 d) { localPosition += localRotation * d; }
+		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
+		public void LookAt(Transform target) { LookAt(target.position); }
+	}
+
+	public class RectTransform : Transform
+	{
+		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		public Vector2 sizeDelta = new Vector2(100, 100);
+		public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
+		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
+	}
+}
