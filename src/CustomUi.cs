@@ -11,7 +11,7 @@ public class CustomUI : MonoBehaviour
     [System.Serializable]
     public class ValueSlider
     {
-        public CustomKnob myKnob;
+        public CustomRotor myKnob;
     }
 
     #endregion

@@ -95,7 +95,7 @@ public class Treasure : MonoBehaviour {
             return;
         }
 
-        if (toggleToUnlock.myType == CustomToggle.ModelType.ModelMain)
+        if (toggleToUnlock.myType == CustomToggle.ModelType.ModelScan)
         {
             objectiveCatch = CustomMenu.Instance.positionLucioleCatch1;
         }

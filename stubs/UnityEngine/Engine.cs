@@ -102,6 +102,7 @@ namespace UnityEngine
 			StepCoroutines(false);
 			foreach (MonoBehaviour m in Live()) if (m.started && Alive(m)) Call(m, "LateUpdate");
 			Render();
+			GUI.labels.Clear();
 			foreach (MonoBehaviour m in Live()) if (m.started && Alive(m)) Call(m, "OnGUI");
 			StepCoroutines(true);
 			foreach (var d in toDestroy.Where(d => d.at <= Time.time).ToList()) { toDestroy.Remove(d); DestroyNow(d.obj); }
@@ -133,7 +134,7 @@ namespace UnityEngine
 		{
 			Camera cam = Camera.main;
 			GameObject now = null;
-			if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, Mathf.Infinity, Physics.DefaultRaycastLayers))
+			if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, Mathf.Infinity, cam.cullingMask & Physics.DefaultRaycastLayers))
 				now = hit.collider.gameObject;
 			if (now == hovered) return;
 			if (hovered != null) hovered.SendMessage("OnMouseExit");

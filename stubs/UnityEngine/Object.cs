@@ -111,8 +111,9 @@ namespace UnityEngine
 		{
 			this.name = name;
 			Engine.Register(this);
-			AddComponent(typeof(Transform));
-			foreach (Type t in types) AddComponent(t);
+			// A RectTransform given here takes the place of the Transform, as in Unity.
+			AddComponent(types.Contains(typeof(RectTransform)) ? typeof(RectTransform) : typeof(Transform));
+			foreach (Type t in types) if (t != typeof(RectTransform)) AddComponent(t);
 		}
 		internal GameObject(string name, bool rect)
 		{

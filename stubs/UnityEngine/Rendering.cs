@@ -179,6 +179,7 @@ namespace UnityEngine
 		public int width, height;
 		public TextureWrapMode wrapMode;
 		public FilterMode filterMode = FilterMode.Bilinear;
+		public int anisoLevel;
 	}
 
 	public class Texture2D : Texture
