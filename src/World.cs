@@ -115,8 +115,6 @@ public class World : MonoBehaviour
         posPoint = MyHelper.GetPositionOnWorld(MyHelper.Modulo(-showPositionInWorld, 1f));
         pointeur.transform.position = posPoint;
 
-        Shader.SetGlobalVector("_PositionWorld", new Vector4(showPositionInWorld.x, showPositionInWorld.y, 0, 0));
-
         UpdatePanels();
         UpdateCamAngle();
     }
@@ -132,8 +130,6 @@ public class World : MonoBehaviour
         // map's rotation and the zoom.
         Vector3 step = new Vector3(currentMotion.x, 0, currentMotion.y) * Time.deltaTime;
         Vector2 deltaOnMap = MyHelper.GetPosOnTextureFrom3DPoint(step) - MyHelper.GetPosOnTextureFrom3DPoint(Vector3.zero);
-        deltaOnMap.x = MyHelper.Modulo(deltaOnMap.x + 0.5f, 1f) - 0.5f;
-        deltaOnMap.y = MyHelper.Modulo(deltaOnMap.y + 0.5f, 1f) - 0.5f;
         showPositionInWorld += deltaOnMap;
     }
 

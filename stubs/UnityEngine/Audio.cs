@@ -17,6 +17,7 @@ namespace UnityEngine
 		public bool loop;
 		public bool playOnAwake = true;
 		[System.NonSerialized] float startedAt = -1;
+		[System.NonSerialized] internal bool awoken;
 
 		public bool isPlaying => startedAt >= 0 && clip != null && (loop || (Time.time - startedAt) * Mathf.Abs(pitch) < clip.length);
 		public float time => isPlaying ? ((Time.time - startedAt) * Mathf.Abs(pitch)) % clip.length : 0;

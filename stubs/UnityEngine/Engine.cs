@@ -84,8 +84,12 @@ namespace UnityEngine
 		{
 			if (g.isPrefab || g.destroyed || !g.activeInHierarchy) return;
 			foreach (GameObject d in g.Descendants(false).ToList())
+			{
+				foreach (AudioSource a in d.components.OfType<AudioSource>())
+					if (a.playOnAwake && !a.awoken && a.enabled) { a.awoken = true; a.Play(); }
 				foreach (MonoBehaviour m in d.components.OfType<MonoBehaviour>().ToList())
 					if (!m.awoken) Awake(m);
+			}
 		}
 
 		static void Awake(MonoBehaviour m) { m.awoken = true; Call(m, "Awake"); }
