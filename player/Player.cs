@@ -99,7 +99,7 @@ public class Player
 		bool Match(string s) => word == null || s.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0;
 		var live = Engine.Objects().Where(g => g.activeInHierarchy).ToList();
 		foreach (Text t in live.SelectMany(g => g.GetComponents<Text>()).Where(t => t.enabled && t.text != ""))
-			if (Match(t.name + " " + t.text)) output.WriteLine($"text {t.name}: \"{t.text}\" alpha {t.color.a:0.##}");
+			if (Match(t.name + " " + t.text)) output.WriteLine($"text {t.name}: \"{t.text}\" alpha {Alpha(t):0.##}");
 		foreach (TextMesh t in live.SelectMany(g => g.GetComponents<TextMesh>()).Where(t => t.text != ""))
 		{
 			Renderer r = t.GetComponent<Renderer>();
@@ -115,6 +115,9 @@ public class Player
 		foreach (AudioSource a in live.SelectMany(g => g.GetComponents<AudioSource>()).Where(a => a.enabled && a.isPlaying && a.volume > 0.001f))
 			if (Match(a.clip.name)) output.WriteLine($"sound {a.clip.name} volume {a.volume:0.##} pitch {a.pitch:0.##}");
 	}
+
+	// A text's material may fade it too (_MyAlpha), as the game's text shader does.
+	static float Alpha(Text t) => t.color.a * (t.material.HasProperty("_MyAlpha") ? t.material.GetFloat("_MyAlpha") : 1);
 
 	void Show(string name)
 	{

@@ -1,6 +1,3 @@
 public static partial class Scenes
 {
-	static void BuildMenu() { }
-	static void BuildTreasures() { }
-	static void BuildTags() { }
 }

@@ -25,6 +25,7 @@ public static partial class Scenes
 		BuildPanels();
 		BuildMenu();
 		BuildTreasures();
+		BuildFinal();
 		BuildTags();
 		BuildSave();
 	}

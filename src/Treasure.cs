@@ -290,6 +290,7 @@ public class Treasure : MonoBehaviour {
 
         // The enum's int value is used as a list index, so the enum order must stay stable.
         TreasuresManager.Instance.UpdateStateList((int)myTypeTreasure, indexInList);
+        FinalPanel.Instance.OpenOneUnlocker((int)myTypeTreasure, indexInList);
 
         if (fromInit == false)
             SaveLoadManager.Instance.SaveData(false);

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is static: the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Plays the game through the player, as a user would, on a prefs file of its own that starts
+/// empty (or with the given lines) and is kept between launches.
+/// </summary>
+public sealed class Game : IDisposable
+{
+	readonly string prefs = Path.GetTempFileName();
+	readonly StringWriter output = new StringWriter();
+	public Player player;
+
+	public Game(params string[] prefsLines)
+	{
+		File.WriteAllLines(prefs, prefsLines);
+		player = new Player(prefs, output);
+	}
+
+	/// <summary>Starts the game and waits until the intro has faded.</summary>
+	public static Game Ready(params string[] prefsLines)
+	{
+		Game g = new Game(prefsLines);
+		g.Do("wait 3.5");
+		return g;
+	}
+
+	/// <summary>Quits (prefs written back) and launches again on the same prefs file.</summary>
+	public void Relaunch()
+	{
+		player.End();
+		player = new Player(prefs, output);
+		Do("wait 3.5");
+	}
+
+	/// <summary>Runs commands; returns what they printed.</summary>
+	public string Do(params string[] commands)
+	{
+		int from = output.GetStringBuilder().Length;
+		foreach (string c in commands) player.Run(c);
+		return output.ToString().Substring(from);
+	}
+
+	public static T Get<T>(string name) => Player.Object(name).GetComponent<T>();
+
+	public static Material Mat(string name) => Player.Object(name).GetComponent<Renderer>().sharedMaterial;
+
+	public void Dispose()
+	{
+		Assert.Empty(Engine.errors);
+		File.Delete(prefs);
+	}
+}
