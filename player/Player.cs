@@ -47,8 +47,13 @@ public class Player
 	{
 		string[] p = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 		if (p.Length == 0 || p[0].StartsWith("#")) return;
-		string arg = p.Length > 1 ? p[1] : null, rest = p.Length > 2 ? p[2] : null;
-		switch (p[0])
+		try { Command(p[0], p.Length > 1 ? p[1] : null, p.Length > 2 ? p[2] : null); }
+		catch (ArgumentException e) { output.WriteLine(e.Message); }
+	}
+
+	void Command(string command, string arg, string rest)
+	{
+		switch (command)
 		{
 			case "wait": Frames(Mathf.RoundToInt(F(arg) * 60)); break;
 			case "frames": Frames(int.Parse(arg)); break;
@@ -69,9 +74,11 @@ public class Player
 					output.WriteLine($"{k} = {PlayerPrefs.Show(k)}");
 				break;
 			case "quit": quit = true; break;
-			default: output.WriteLine("unknown command: " + line); break;
+			default: output.WriteLine("unknown command: " + command); break;
 		}
 	}
+
+	static string Value(object v) => v is float f ? f.ToString("0.####", CultureInfo.InvariantCulture) : Convert.ToString(v, CultureInfo.InvariantCulture);
 
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
@@ -105,7 +112,7 @@ public class Player
 			Renderer r = t.GetComponent<Renderer>();
 			if ((r == null || r.enabled) && Match(t.name + " " + t.text)) output.WriteLine($"text {t.name}: \"{t.text}\" alpha {t.color.a:0.##}");
 		}
-		foreach (var l in GUI.labels) if (Match(l.text)) output.WriteLine($"label \"{l.text}\" at ({l.rect.x:0}, {l.rect.y:0})");
+		foreach (var l in GUI.labels) if (Match("label " + l.text)) output.WriteLine($"label \"{l.text}\" at ({l.rect.x:0}, {l.rect.y:0})");
 		foreach (Renderer r in live.SelectMany(g => g.GetComponents<Renderer>()).Where(r => r.enabled))
 			if (Match(r.name))
 			{
@@ -113,7 +120,7 @@ public class Player
 				output.WriteLine($"object {r.name} at {r.transform.position} screen ({s.x:0}, {s.y:0})");
 			}
 		foreach (AudioSource a in live.SelectMany(g => g.GetComponents<AudioSource>()).Where(a => a.enabled && a.isPlaying && a.volume > 0.001f))
-			if (Match(a.clip.name)) output.WriteLine($"sound {a.clip.name} volume {a.volume:0.##} pitch {a.pitch:0.##}");
+			if (Match("sound " + a.clip.name)) output.WriteLine($"sound {a.clip.name} volume {a.volume:0.##} pitch {a.pitch:0.##}");
 	}
 
 	// A text's material may fade it too (_MyAlpha), as the game's text shader does.
@@ -128,6 +135,10 @@ public class Player
 		Renderer r = g.GetComponent<Renderer>();
 		if (r != null)
 			output.WriteLine($"  renderer {(r.enabled ? "on" : "off")}: " + (r.sharedMaterial == null ? "" : string.Join(" ", r.sharedMaterial.Describe())));
+		foreach (MonoBehaviour m in g.GetComponents<MonoBehaviour>())
+			output.WriteLine($"  {m.GetType().Name}: " + string.Join(" ", m.GetType().GetFields()
+				.Where(f => !f.IsStatic && (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string) || f.FieldType == typeof(Vector2) || f.FieldType == typeof(Vector3)))
+				.Select(f => $"{f.Name}={Value(f.GetValue(m))}")));
 		foreach (Text x in g.GetComponents<Text>()) output.WriteLine($"  text \"{x.text}\" alpha {x.color.a:0.##}");
 		foreach (TextMesh x in g.GetComponents<TextMesh>()) output.WriteLine($"  text \"{x.text}\" alpha {x.color.a:0.##}");
 	}

@@ -42,7 +42,7 @@ public static partial class Scenes
 		matClouds = Mat("Clouds");
 		matCamEffect = Mat("CameraEffect");
 
-		GameObject camObj = Obj("Main Camera", null, 0, 7, -7);
+		GameObject camObj = Obj("MainCamera", null, 0, 7, -7);
 		camObj.tag = "MainCamera";
 		camObj.transform.rotation = Quaternion.LookRotation(new Vector3(0, -7, 7));
 		mainCam = Add<Camera>(camObj);
@@ -59,7 +59,7 @@ public static partial class Scenes
 		draw.matClouds = matClouds;
 		Add<CameraUIEffect>(camObj).myMatEffect = matCamEffect;
 
-		GameObject uiCamObj = Obj("Interface Camera", null, 0, 100, -10);
+		GameObject uiCamObj = Obj("InterfaceCamera", null, 0, 100, -10);
 		interfaceCam = Add<Camera>(uiCamObj);
 		interfaceCam.orthographic = true;
 		interfaceCam.orthographicSize = 5;

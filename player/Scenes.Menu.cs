@@ -14,12 +14,13 @@ public static partial class Scenes
 	static readonly string[] tabNames = { "Scan", "AltMap", "Oscillo", "Notes" };
 
 	// Toggles of tabs 0..2: ramp index (scan), the settings of a TreasureA (alt map), an area index (oscillo).
-	static readonly int[] scanRamps = { 5, 13, 26, 21, 7, 16, 9, 11, 24, 3 };
+	static readonly int[] scanRamps = { 5, 13, 26, 21, 7, 16, 9, 11, 24, 3, 18, 2, 22, 14 };
 	static readonly float[][] altMapValues =
 	{
-		new[] { 0.3f, 0.6f, 0.4f, 0.3f, 0.7f }, new[] { 0.75f, 0.2f, 0.8f, 0.6f, 0.4f }, new[] { 0.55f, 0.85f, 0.2f, 0.5f, 0.5f }
+		new[] { 0.3f, 0.6f, 0.4f, 0.3f, 0.7f }, new[] { 0.75f, 0.2f, 0.8f, 0.6f, 0.4f }, new[] { 0.55f, 0.85f, 0.2f, 0.5f, 0.5f },
+		new[] { 0.1f, 0.35f, 0.6f, 0.8f, 0.2f }
 	};
-	static readonly int[] oscilloAreas = { 5, 10, 3 };
+	static readonly int[] oscilloAreas = { 5, 10, 3, 12 };
 
 	/// <summary>A toggle group of the menu (tab index) on the list area, rows 0.3 apart, 5 in view; the groups share the stick and arrows.</summary>
 	static CustomToggleGroup MenuGroup(string name, int tab)
@@ -131,8 +132,8 @@ public static partial class Scenes
 		}
 
 		// A: found with the alt map models (position, zoom, the square's two values).
-		CustomToggle[] unlockA = { osc[1], scan[3], scan[7] };
-		for (int i = 0; i < 3; i++)
+		CustomToggle[] unlockA = { osc[1], scan[3], scan[7], scan[13] };
+		for (int i = 0; i < 4; i++)
 		{
 			float[] v = altMapValues[i];
 			TreasureA a = MakeTreasure<TreasureA>("TreasureA" + i, Treasure.TypeTreasure.TreasureAltMap, v[0], v[1], alt[i], unlockA[i]);
@@ -147,7 +148,11 @@ public static partial class Scenes
 		b0.valueSwirlsOrientation = 0.25f; b0.valueSwirlsStrength = 0.7f; b0.valueHeightA = 0.3f; b0.valueHeightB = 0.6f;
 		TreasureB b1 = MakeTreasure<TreasureB>("TreasureB1", Treasure.TypeTreasure.TreasureRadar, 0.8f, 0.7f, null, scan[6]);
 		b1.valueSwirlsOrientation = 0.6f; b1.valueSwirlsStrength = 0.3f; b1.valueHeightA = 0.7f; b1.valueHeightB = 0.2f;
-		foreach (TreasureB b in new[] { b0, b1 })
+		TreasureB b2 = MakeTreasure<TreasureB>("TreasureB2", Treasure.TypeTreasure.TreasureRadar, 0.45f, 0.1f, null, osc[3]);
+		b2.valueSwirlsOrientation = 0.9f; b2.valueSwirlsStrength = 0.5f; b2.valueHeightA = 0.2f; b2.valueHeightB = 0.2f;
+		TreasureB b3 = MakeTreasure<TreasureB>("TreasureB3", Treasure.TypeTreasure.TreasureRadar, 0.1f, 0.9f, null, scan[10]);
+		b3.valueSwirlsOrientation = 0.4f; b3.valueSwirlsStrength = 0.9f; b3.valueHeightA = 0.8f; b3.valueHeightB = 0.8f;
+		foreach (TreasureB b in new[] { b0, b1, b2, b3 })
 		{
 			b.myFeedback = Shape(b.name + "Feedback", null, 0, 0, 0, 0.4f);
 			b.feedbackLine = Shape(b.name + "FeedbackLine", b.myFeedback);
@@ -175,11 +180,12 @@ public static partial class Scenes
 		GameObject swirls = panels[3];
 		Scan theScan = Add<Scan>(Obj("Scan"));
 		theScan.myCustomButton = Switch("ScanButton", swirls, 0.7f, 0.35f);
-		CustomToggle[] findC = { scan[0], scan[3] }, unlockC = { osc[2], scan[4] };
-		float[] depthC = { 0.1f, 0.2f };
-		for (int i = 0; i < 2; i++)
+		CustomToggle[] findC = { scan[0], scan[3], scan[1], scan[2] }, unlockC = { osc[2], scan[4], scan[11], scan[12] };
+		float[] depthC = { 0.1f, 0.2f, 0.15f, 0.05f };
+		Vector2[] posC = { new Vector2(0.35f, 0.4f), new Vector2(0.65f, 0.75f), new Vector2(0.15f, 0.15f), new Vector2(0.9f, 0.45f) };
+		for (int i = 0; i < 4; i++)
 		{
-			TreasureC c = MakeTreasure<TreasureC>("TreasureC" + i, Treasure.TypeTreasure.TreasureScan, i == 0 ? 0.35f : 0.65f, i == 0 ? 0.4f : 0.75f, findC[i], unlockC[i]);
+			TreasureC c = MakeTreasure<TreasureC>("TreasureC" + i, Treasure.TypeTreasure.TreasureScan, posC[i].x, posC[i].y, findC[i], unlockC[i]);
 			c.depthPos = depthC[i];
 			c.myColorPanel = panelColors;
 			c.presence = Add<PresenceLine>(Shape("PresenceLine" + i, swirls, 1.15f, 0.4f - 0.12f * i, -0.1f, 0.1f));
@@ -208,8 +214,8 @@ public static partial class Scenes
 				isAvailable = true
 			};
 		}
-		CustomToggle[] unlockD = { alt[2], scan[8], scan[9] };
-		for (int i = 0; i < 3; i++)
+		CustomToggle[] unlockD = { alt[2], scan[8], scan[9], alt[3] };
+		for (int i = 0; i < 4; i++)
 		{
 			TreasureD d = MakeTreasure<TreasureD>("TreasureD" + i, Treasure.TypeTreasure.TreasureOscillo, 0, 0, osc[i], unlockD[i]);
 			d.indexModelOscillo = oscilloAreas[i];

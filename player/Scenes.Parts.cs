@@ -1,3 +1,0 @@
-public static partial class Scenes
-{
-}
