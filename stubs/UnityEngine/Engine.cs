@@ -98,6 +98,7 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			Time.Advance();
+			Physics.Sync();
 			UpdateHover();
 			RunStarts();
 			foreach (MonoBehaviour m in Live()) if (m.started && Alive(m)) Call(m, "FixedUpdate");

@@ -1,4 +1,5 @@
 // Plain stand-in for Unity's physics queries: rays against the box colliders of active objects.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -58,13 +59,19 @@ namespace UnityEngine
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers);
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Raycast(ray, out hit, maxDistance, DefaultRaycastLayers);
+		// The colliders and their world boxes, taken once a frame: as in Unity, queries see the
+		// transforms as they were when the physics scene was last synced.
+		static List<(Collider collider, Bounds bounds)> scene;
+		internal static void Sync() { scene = null; }
+
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
 		{
+			scene ??= Engine.Objects().SelectMany(g => g.components.OfType<Collider>()).Select(c => (c, c.bounds)).ToList();
 			hit = default;
 			bool found = false;
-			foreach (Collider c in Engine.Objects().Where(g => g.activeInHierarchy && ((1 << g.layer) & layerMask) != 0)
-				.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList())
+			foreach (var (c, b) in scene)
 			{
+				if (c.destroyed || !c.enabled || ((1 << c.go.layer) & layerMask) == 0 || !c.go.activeInHierarchy || !b.IntersectRay(ray, out _)) continue;
 				if (c.Hit(ray, out RaycastHit h) && h.distance <= maxDistance && (!found || h.distance < hit.distance))
 				{
 					hit = h;

@@ -201,9 +201,9 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
 			Color32 c = RenderTexture.active != null ? RenderTexture.active.color : (Color32)Color.black;
-			for (int y = 0; y < (int)source.height; y++)
-				for (int x = 0; x < (int)source.width; x++)
-					if (destX + x < width && destY + y < height) Pixels[(destY + y) * width + destX + x] = c;
+			Color32[] p = Pixels;
+			for (int y = destY; y < Mathf.Min(height, destY + (int)source.height); y++)
+				Array.Fill(p, c, y * width + destX, Mathf.Max(0, Mathf.Min(width - destX, (int)source.width)));
 		}
 	}
 
