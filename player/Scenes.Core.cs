@@ -65,7 +65,6 @@ public static partial class Scenes
 		interfaceCam.orthographicSize = 5;
 		interfaceCam.cullingMask = 1 << Interface;
 		interfaceCam.depth = 1;
-		interfaceCam.clearFlags = CameraClearFlags.Depth;
 
 		mainLight = Add<Light>(Obj("Sun", null, 0, 10, 0));
 		mainLight.transform.eulerAngles = new Vector3(50, 0, 0);

@@ -23,8 +23,5 @@ namespace UnityEngine
 		public float time => isPlaying ? ((Time.time - startedAt) * Mathf.Abs(pitch)) % clip.length : 0;
 		public void Play() { startedAt = Time.time; }
 		public void Stop() { startedAt = -1; }
-		public void Pause() { startedAt = -1; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 }

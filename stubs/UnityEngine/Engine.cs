@@ -179,12 +179,6 @@ namespace UnityEngine
 			return methods[(t, name)] = found;
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour m, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(m, method);
-		}
-
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine co = new Coroutine { owner = owner };
@@ -193,8 +187,6 @@ namespace UnityEngine
 			if (!co.done) coroutines.Add(co);
 			return co;
 		}
-
-		internal static void StopCoroutines(MonoBehaviour owner) { foreach (Coroutine c in coroutines) if (c.owner == (object)owner) c.done = true; }
 
 		static void StepCoroutines(bool endOfFrame)
 		{

@@ -23,7 +23,6 @@ namespace UnityEngine
 	{
 		bool _enabled = true;
 		public bool enabled { get => _enabled; set => _enabled = value; }
-		public bool isTrigger;
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 

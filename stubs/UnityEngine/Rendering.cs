@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60;
@@ -17,8 +15,6 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f, farClipPlane = 1000;
 		public float depth;
 		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
 		public float aspect => (float)Screen.width / Screen.height;
 
@@ -45,7 +41,6 @@ namespace UnityEngine
 			return transform.position + transform.rotation * l;
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
-		public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
 		public Ray ScreenPointToRay(Vector3 s)
 		{
 			Vector3 near = ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane));
@@ -69,8 +64,6 @@ namespace UnityEngine
 			set { sharedMaterial = value; ownMaterial = true; }
 		}
 		public Material[] materials { get => new[] { material }; set => material = value[0]; }
-		public Material[] sharedMaterials { get => new[] { sharedMaterial }; set => sharedMaterial = value[0]; }
-		public bool isVisible => enabled && go.activeInHierarchy;
 		public Bounds bounds
 		{
 			get
@@ -88,9 +81,6 @@ namespace UnityEngine
 	{
 		Vector3[] positions = new Vector3[2];
 		public float startWidth = 1, endWidth = 1;
-		public bool useWorldSpace = true;
-		public int positionCount { get => positions.Length; set => Array.Resize(ref positions, value); }
-		public void SetVertexCount(int n) { positionCount = n; }
 		public void SetPosition(int i, Vector3 p) { positions[i] = p; }
 		public Vector3 GetPosition(int i) => positions[i];
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
@@ -100,8 +90,6 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public int fontSize;
-		public float characterSize = 1;
 	}
 
 	public class Light : Behaviour
@@ -117,7 +105,6 @@ namespace UnityEngine
 		public static Shader Find(string name) => new Shader { name = name };
 		public static void SetGlobalFloat(string n, float v) { globals[n] = v; }
 		public static void SetGlobalVector(string n, Vector4 v) { globals[n] = v; }
-		public static void SetGlobalTexture(string n, Texture t) { globals[n] = t; }
 		public static float GetGlobalFloat(string n) => globals.TryGetValue(n, out object v) && v is float f ? f : 0;
 		public static Vector4 GetGlobalVector(string n) => globals.TryGetValue(n, out object v) && v is Vector4 f ? f : Vector4.zero;
 	}
@@ -130,7 +117,6 @@ namespace UnityEngine
 		internal readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
 		internal readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		internal readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		internal readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
 		public Material(Material source)
@@ -140,7 +126,6 @@ namespace UnityEngine
 			foreach (var kv in source.vectors) vectors[kv.Key] = kv.Value;
 			foreach (var kv in source.textures) textures[kv.Key] = kv.Value;
 			foreach (var kv in source.offsets) offsets[kv.Key] = kv.Value;
-			foreach (var kv in source.scales) scales[kv.Key] = kv.Value;
 		}
 
 		public void SetFloat(string n, float v) { floats[n] = v; }
@@ -154,11 +139,8 @@ namespace UnityEngine
 		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public void SetTexture(string n, Texture t) { textures[n] = t; }
 		public Texture GetTexture(string n) => textures.TryGetValue(n, out Texture t) ? t : null;
-		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 		public void SetTextureOffset(string n, Vector2 o) { offsets[n] = o; }
 		public Vector2 GetTextureOffset(string n) => offsets.TryGetValue(n, out Vector2 v) ? v : Vector2.zero;
-		public void SetTextureScale(string n, Vector2 s) { scales[n] = s; }
-		public Vector2 GetTextureScale(string n) => scales.TryGetValue(n, out Vector2 v) ? v : Vector2.one;
 		public bool HasProperty(string n) => floats.ContainsKey(n) || vectors.ContainsKey(n) || textures.ContainsKey(n);
 		public bool SetPass(int pass) { Graphics.passMaterial = this; return true; }
 
@@ -191,7 +173,6 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color c) { Pixels[Index(x, y)] = c; }
 		public Color GetPixel(int x, int y) => Pixels[Index(x, y)];
 		public Color32[] GetPixels32() => (Color32[])Pixels.Clone();
-		public void SetPixels32(Color32[] p) { pixels = (Color32[])p.Clone(); }
 		public void Apply() { }
 		int Index(int x, int y) => wrapMode == TextureWrapMode.Repeat
 			? ((y % height + height) % height) * width + (x % width + width) % width

@@ -32,20 +32,17 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static Vector3 mousePosition { get; set; }
-		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>();
+		static readonly bool[] down = new bool[3], up = new bool[3];
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static float scroll;
 
-		public static bool GetMouseButton(int b) => held[b];
 		public static bool GetMouseButtonDown(int b) => down[b];
 		public static bool GetMouseButtonUp(int b) => up[b];
 		public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
-		public static bool GetKey(KeyCode k) => keysHeld.Contains(k) || keysDown.Contains(k);
-		public static bool anyKeyDown => keysDown.Count > 0 || down.Any(d => d);
 		public static float GetAxis(string name) => name == "Mouse ScrollWheel" ? scroll : 0;
 
-		public static void PressButton(int b) { held[b] = true; down[b] = true; }
-		public static void ReleaseButton(int b) { held[b] = false; up[b] = true; }
+		public static void PressButton(int b) { down[b] = true; }
+		public static void ReleaseButton(int b) { up[b] = true; }
 		public static void PressKey(KeyCode k) { keysDown.Add(k); }
 		public static void Scroll(float d) { scroll = d; }
 		internal static void EndFrame()
@@ -53,7 +50,7 @@ namespace UnityEngine
 			Array.Clear(down, 0, 3); Array.Clear(up, 0, 3);
 			keysDown.Clear(); scroll = 0;
 		}
-		internal static void Reset() { EndFrame(); Array.Clear(held, 0, 3); keysHeld.Clear(); mousePosition = Vector3.zero; }
+		internal static void Reset() { EndFrame(); mousePosition = Vector3.zero; }
 	}
 
 	public static class Screen
@@ -70,15 +67,12 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 	}
 
 	public static class Application
 	{
 		public static void Quit() { Engine.quitRequested = true; }
 		[Obsolete] public static void LoadLevel(int index) { Engine.RequestLoad(index); }
-		[Obsolete] public static int loadedLevel => Engine.currentScene;
 	}
 
 	/// <summary>Kept in memory; the host reads and writes the file between launches, as Unity keeps them.</summary>
@@ -95,10 +89,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int def) => values.TryGetValue(key, out object v) && v is int i ? i : def;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string def) => values.TryGetValue(key, out object v) && v is string s ? s : def;
-		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 
 		public static IEnumerable<string> Keys => values.Keys.OrderBy(k => k, StringComparer.Ordinal);
 		public static string Show(string key) => values.TryGetValue(key, out object v) ? Convert.ToString(v, CultureInfo.InvariantCulture) : null;

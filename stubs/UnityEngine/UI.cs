@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction a) { listeners.Add(a); }
-		public void RemoveListener(UnityAction a) { listeners.Remove(a); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
 	}
 
@@ -24,8 +22,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction<T>> listeners = new List<UnityAction<T>>();
 		public void AddListener(UnityAction<T> a) { listeners.Add(a); }
-		public void RemoveListener(UnityAction<T> a) { listeners.Remove(a); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke(T v) { foreach (UnityAction<T> a in listeners.ToList()) a(v); }
 	}
 }
@@ -41,18 +37,15 @@ namespace UnityEngine.UI
 		public Color color = Color.white;
 		Material _material;
 		public Material material { get => _material ??= new Material((Shader)null) { name = name }; set => _material = value; }
-		public RectTransform rectTransform => transform as RectTransform;
 	}
 
 	public class Text : Graphic
 	{
 		public string text = "";
-		public int fontSize = 14;
 	}
 
 	public class Image : Graphic
 	{
-		public float fillAmount = 1;
 	}
 
 	public class Selectable : Behaviour
@@ -97,8 +90,6 @@ namespace UnityEngine.UI
 		internal readonly List<Toggle> toggles = new List<Toggle>();
 		public void NotifyToggleOn(Toggle on) { foreach (Toggle t in toggles.ToList()) if (t != on && t.isOn) { bool a = allowSwitchOff; allowSwitchOff = true; t.isOn = false; allowSwitchOff = a; } }
 		public bool AnyTogglesOn() => toggles.Any(t => t != null && t.isOn);
-		public IEnumerable<Toggle> ActiveToggles() => toggles.Where(t => t != null && t.isOn);
-		public void SetAllTogglesOff() { bool a = allowSwitchOff; allowSwitchOff = true; foreach (Toggle t in toggles.ToList()) t.isOn = false; allowSwitchOff = a; }
 	}
 
 	public class Slider : Selectable
@@ -107,7 +98,6 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged = new SliderEvent();
 		public RectTransform fillRect;
 		public float minValue = 0, maxValue = 1;
-		public bool wholeNumbers;
 		float _value;
 		public float value
 		{
@@ -115,7 +105,6 @@ namespace UnityEngine.UI
 			set
 			{
 				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) v = Mathf.Round(v);
 				if (v == _value) return;
 				_value = v;
 				onValueChanged.Invoke(v);
@@ -127,11 +116,8 @@ namespace UnityEngine.UI
 	public class InputField : Selectable
 	{
 		public class OnChangeEvent : UnityEvent<string> { }
-		public class SubmitEvent : UnityEvent<string> { }
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public SubmitEvent onEndEdit = new SubmitEvent();
 		public Text textComponent;
-		public int characterLimit;
 		string _text = "";
 		public bool isFocused { get; private set; }
 		public string text
@@ -140,7 +126,6 @@ namespace UnityEngine.UI
 			set
 			{
 				string v = value ?? "";
-				if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
 				if (v == _text) return;
 				_text = v;
 				if (textComponent != null) textComponent.text = v;
@@ -148,6 +133,5 @@ namespace UnityEngine.UI
 			}
 		}
 		public void ActivateInputField() { isFocused = true; }
-		public void DeactivateInputField() { if (isFocused) { isFocused = false; onEndEdit.Invoke(_text); } }
 	}
 }
