@@ -57,7 +57,9 @@ public static partial class Scenes
 		draw.matMapB = matMapB;
 		draw.matFlow = matFlow;
 		draw.matClouds = matClouds;
-		Add<CameraUIEffect>(camObj).myMatEffect = matCamEffect;
+		CameraUIEffect effect = Add<CameraUIEffect>(camObj);
+		effect.myMatEffect = matCamEffect;
+		effect.doGlitch = true;
 
 		GameObject uiCamObj = Obj("InterfaceCamera", null, 0, 100, -10);
 		interfaceCam = Add<Camera>(uiCamObj);
@@ -185,7 +187,7 @@ public static partial class Scenes
 
 		// Swirls and waves: the force, the two rotors and their auto buttons.
 		GameObject swirls = panels[3];
-		world.mySliderForceSwirls = Slider("SliderForceSwirls", swirls, -1.2f, 0, 1, matSwirlsValues, "StrengthSwirls", 0, 1, 0.5f);
+		world.mySliderForceSwirls = Slider("SliderForceSwirls", swirls, -1.2f, 0, 1, matSwirlsValues, "NormalToSwirls", 0, 1, 0.5f);
 		world.mySliderForceSwirls.isJaugeSwirl = true;
 		world.mySliderForceSwirls.myJauge = Shape("JaugeSwirls", swirls, -1.35f, 0, -0.05f, 0.1f);
 		world.rotorSwirlsOrientation = Rotor("RotorSwirls", swirls, -0.6f, 0.1f, matSwirlsValues, "OrientationSwirls", MyHelper.KnobName.SwirlsOrientation);

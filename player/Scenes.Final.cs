@@ -21,6 +21,8 @@ public static partial class Scenes
 		// The final panel: four lockers (an effect switch and its four unlockers) and the final activator.
 		GameObject colors = panels[5];
 		FinalPanel final = Add<FinalPanel>(Obj("FinalPanel", colors));
+		// A locker opens when its four treasures are caught, the final activator when all four are open.
+		final.activateAtStart = false;
 		for (int i = 0; i < 4; i++)
 		{
 			float y = 0.8f - 0.45f * i;

@@ -142,7 +142,7 @@ public static partial class Scenes
 	{
 		GameObject g = UI(name, parent);
 		Add<Image>(g);
-		UIText(name + "Label", g, name);
+		UIText(name + "Text", g, name);
 		Toggle t = Add<Toggle>(g);
 		t.isOn = on;
 		if (onChange != null) t.onValueChanged.AddListener(onChange);

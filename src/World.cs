@@ -110,6 +110,10 @@ public class World : MonoBehaviour
 
         currentRotateProgress = myRotor.progress * Mathf.PI * 2;
 
+        // The frequency sliders write their value on the landscape, as the rotors do themselves.
+        sliderFreq1.myMat.SetFloat("_" + sliderFreq1.valueName, sliderFreq1.currentValue);
+        sliderFreq2.myMat.SetFloat("_" + sliderFreq2.valueName, sliderFreq2.currentValue);
+
         MoveView();
 
         posPoint = MyHelper.GetPositionOnWorld(MyHelper.Modulo(-showPositionInWorld, 1f));

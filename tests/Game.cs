@@ -46,6 +46,17 @@ public sealed class Game : IDisposable
 		return output.ToString().Substring(from);
 	}
 
+	/// <summary>A left click on an object of the game (through the camera that shows it).</summary>
+	public void Click(string name) => Do("point " + name, "frames 1", "down 0", "frames 1", "up 0", "frames 1");
+
+	/// <summary>Takes an object with the left button, moves the mouse by (dx, dy) pixels, lets go.</summary>
+	public void Drag(string name, float dx, float dy, int frames = 10)
+	{
+		Do("point " + name, "frames 1", "down 0", "frames 1");
+		Vector3 m = Input.mousePosition;
+		Do(FormattableString.Invariant($"mouse {m.x + dx} {m.y + dy}"), "frames " + frames, "up 0", "frames 1");
+	}
+
 	public static T Get<T>(string name) => Player.Object(name).GetComponent<T>();
 
 	public static Material Mat(string name) => Player.Object(name).GetComponent<Renderer>().sharedMaterial;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,5 +15,22 @@ public class StartTests
 		Assert.True(MenuIntro.Instance.gameReady);
 		Assert.Contains("alpha 0", game.Do("screen IntroTitle"));
 		Assert.Equal("1.0", PlayerPrefs.GetString("version"));
+	}
+
+	[Fact]
+	public void ProgressSavedUnderAnotherVersionIsWipedOnceAndKeptUnderTheCurrentOne()
+	{
+		string[] progress = { "s\tStateTreasures0\t1,1,0,0", "s\tInitPosWorld\t0.5,0.25" };
+		using (Game old = Game.Ready(new[] { "s\tversion\t0.9" }.Concat(progress).ToArray()))
+		{
+			Assert.Equal("0,0,0,0", PlayerPrefs.GetString("StateTreasures0"));
+			Assert.False(TreasuresManager.Instance.statesTreasuresA[0]);
+			Assert.Equal(Vector2.zero, World.Instance.showPositionInWorld);
+			Assert.Equal("1.0", PlayerPrefs.GetString("version"));
+		}
+		using Game current = Game.Ready(new[] { "s\tversion\t1.0" }.Concat(progress).ToArray());
+		Assert.True(MenuIntro.Instance.gameReady);
+		Assert.True(TreasuresManager.Instance.statesTreasuresA[0] && TreasuresManager.Instance.statesTreasuresA[1]);
+		Assert.Equal(new Vector2(0.5f, 0.25f), World.Instance.showPositionInWorld);
 	}
 }
