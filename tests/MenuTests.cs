@@ -62,7 +62,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void MenuStickScrollsALongList()
+	public void MenuStickScrollsALongListStopsAtBothEndsAndShortListsDontScroll()
 	{
 		using Game game = Game.Ready(Version, LongScanList);
 		CustomToggleGroup group = CustomMenu.Instance.toggleGroups[0];
@@ -71,14 +71,7 @@ public class MenuTests
 		Assert.Equal(-1.2f + group.decalY, Player.Object("ToggleScan0").transform.localPosition.y, 3);
 		Assert.True(Shown("MenuArrowDown"));
 		Assert.True(Shown("MenuArrowUp"));
-	}
-
-	[Fact]
-	public void MenuScrollStopsAtBothEndsAndShortListsDontScroll()
-	{
-		using Game game = Game.Ready(Version, LongScanList);
-		CustomToggleGroup group = CustomMenu.Instance.toggleGroups[0];
-		Hold(game, "StickMenu", 0, -60, 4);
+		game.Do("wait 3");
 		Assert.Equal(14 * 1.2f - 1.2f - 4 * 1.2f, group.decalY, 3);
 		Assert.Equal(-6f, Player.Object("ToggleScan13").transform.localPosition.y, 3);
 		Assert.False(Shown("MenuArrowUp"));
@@ -216,21 +209,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void EscapeMenuOptionsShowTheVolumeSliders()
-	{
-		using Game game = Game.Ready();
-		Escape(game);
-		Assert.False(Player.Object("SliderMusicVolume").activeInHierarchy);
-		game.Click("ButtonOptions");
-		Assert.True(Player.Object("SliderMusicVolume").activeInHierarchy);
-		Assert.True(Player.Object("SliderSoundsVolume").activeInHierarchy);
-		Assert.False(Player.Object("ButtonQuit").activeInHierarchy);
-		Escape(game);
-		Assert.True(Player.Object("ButtonQuit").activeInHierarchy);
-		Assert.False(Player.Object("SliderMusicVolume").activeInHierarchy);
-	}
-
-	[Fact]
 	public void TenIdleMinutesWipeProgressAndRestart()
 	{
 		using Game game = Game.Ready(Version, "s\tStateTreasures0\t1,0,0,0");
@@ -257,18 +235,22 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void VolumeSlidersSetTheMusicAndSoundsVolumes()
+	public void OptionsShowTheVolumeSlidersWhichSetTheMusicAndSoundsVolumes()
 	{
 		using Game game = Game.Ready();
 		AudioSource music = Game.Get<AudioSource>("AudioManager");
 		Assert.Equal(0.4f, music.volume, 3);
 		Escape(game);
+		Assert.False(Player.Object("SliderMusicVolume").activeInHierarchy);
 		game.Click("ButtonOptions");
+		Assert.False(Player.Object("ButtonQuit").activeInHierarchy);
 		game.Drag("SliderMusicVolume", -40, 0);
 		Assert.InRange(music.volume, 0.05f, 0.35f);
 		game.Drag("SliderSoundsVolume", -300, 0);
 		Assert.Equal(0, AudioManager.Instance.multVolumeSounds);
 		Escape(game);
+		Assert.True(Player.Object("ButtonQuit").activeInHierarchy);
+		Assert.False(Player.Object("SliderMusicVolume").activeInHierarchy);
 		Escape(game);
 		Hold(game, "KnobAHandle", 40, -40, 0.02f);
 		Assert.Equal(0, Game.Get<AudioSource>("soundKnobA").volume);
