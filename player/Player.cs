@@ -98,7 +98,8 @@ public class Player
 	{
 		GameObject g = Object(name);
 		Collider c = g.GetComponent<Collider>();
-		Input.mousePosition = CameraFor(g).WorldToScreenPoint(c != null ? c.bounds.center : g.transform.position);
+		Vector3 s = CameraFor(g).WorldToScreenPoint(c != null ? c.bounds.center : g.transform.position);
+		Input.mousePosition = new Vector3(s.x, s.y, 0);
 	}
 
 	void PrintScreen(string word)

@@ -82,7 +82,6 @@ namespace UnityEngine
 		Vector3[] positions = new Vector3[2];
 		public float startWidth = 1, endWidth = 1;
 		public void SetPosition(int i, Vector3 p) { positions[i] = p; }
-		public Vector3 GetPosition(int i) => positions[i];
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
 
@@ -106,7 +105,6 @@ namespace UnityEngine
 		public static void SetGlobalFloat(string n, float v) { globals[n] = v; }
 		public static void SetGlobalVector(string n, Vector4 v) { globals[n] = v; }
 		public static float GetGlobalFloat(string n) => globals.TryGetValue(n, out object v) && v is float f ? f : 0;
-		public static Vector4 GetGlobalVector(string n) => globals.TryGetValue(n, out object v) && v is Vector4 f ? f : Vector4.zero;
 	}
 
 	/// <summary>Named properties; floats and ints share one table as in Unity, an unset name reads 0.</summary>
@@ -132,7 +130,6 @@ namespace UnityEngine
 		public float GetFloat(string n) => floats.TryGetValue(n, out float v) ? v : 0;
 		public void SetInt(string n, int v) { floats[n] = v; }
 		public int GetInt(string n) => (int)GetFloat(n);
-		public void SetVector(string n, Vector4 v) { vectors[n] = v; }
 		public Vector4 GetVector(string n) => vectors.TryGetValue(n, out Vector4 v) ? v : Vector4.zero;
 		public void SetColor(string n, Color c) { vectors[n] = c; }
 		public Color GetColor(string n) => GetVector(n);

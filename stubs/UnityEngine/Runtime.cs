@@ -15,7 +15,7 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		internal static float levelStart;
 		public static float timeSinceLevelLoad => time - levelStart;
-		public static float frameStep = 1f / 60f;
+		const float frameStep = 1f / 60f;
 		internal static void Advance() { deltaTime = frameStep; time += frameStep; frameCount++; }
 		internal static void Reset() { deltaTime = 0; time = 0; frameCount = 0; levelStart = 0; }
 	}
