@@ -259,7 +259,7 @@ public static partial class Scenes
 		slm.doLoad = true;
 		slm.panels = panels;
 		slm.listCustomInterfaces = interfaces.ToArray();
-		slm.theCustomMenu = CustomMenu.Instance ?? Object.FindObjectOfType<CustomMenu>();
+		slm.theCustomMenu = customMenu;
 		slm.theBalisesSaveManager = Object.FindObjectOfType<BalisesSaveManager>();
 		CheckVersion version = Add<CheckVersion>(Obj("CheckVersion"));
 		version.currentVersion = "1.0";
