@@ -225,6 +225,9 @@ public static partial class Scenes
 		map.otherY = Add<LineRenderer>(Obj(name + "LineY", root));
 		map.secondCircle = Shape(name + "SecondCircle", root);
 		map.myPanelOpacity = Add<PanelOpacity>(parent);
+		// The lines keep their width on screen as the panel is resized.
+		foreach (LineRenderer line in root.GetComponentsInChildren<LineRenderer>(true))
+			Add<AutoSizeLineRenderer>(line.gameObject).reference = parent;
 		return map;
 	}
 
