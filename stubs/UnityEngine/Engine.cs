@@ -78,7 +78,6 @@ namespace UnityEngine
 		}
 
 		internal static void ActiveChanged(GameObject g) { if (!building) Wake(g); }
-		internal static void EnabledChanged(Behaviour b) { }
 
 		static void Wake(GameObject g)
 		{

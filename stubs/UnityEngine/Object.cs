@@ -60,7 +60,7 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		bool _enabled = true;
-		public bool enabled { get => _enabled; set { if (_enabled != value) { _enabled = value; Engine.EnabledChanged(this); } } }
+		public bool enabled { get => _enabled; set => _enabled = value; }
 		public bool isActiveAndEnabled => _enabled && go.activeInHierarchy;
 	}
 
