@@ -86,7 +86,8 @@ public class Player
 		Engine.Objects().Where(g => g.name == name).OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault()
 		?? throw new ArgumentException("no object named " + name);
 
-	static T Find<T>(string name) => Object(name).GetComponent<T>();
+	static T Find<T>(string name) where T : Component =>
+		Object(name).GetComponent<T>() ?? throw new ArgumentException(name + " is no " + typeof(T).Name);
 
 	/// <summary>The camera that shows an object: the one whose culling mask holds its layer.</summary>
 	public static Camera CameraFor(GameObject g) =>
@@ -140,6 +141,10 @@ public class Player
 			output.WriteLine($"  {m.GetType().Name}: " + string.Join(" ", m.GetType().GetFields()
 				.Where(f => !f.IsStatic && (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string) || f.FieldType == typeof(Vector2) || f.FieldType == typeof(Vector3)))
 				.Select(f => $"{f.Name}={Value(f.GetValue(m))}")));
+		// The materials a script writes (a control's myMat): their values too.
+		foreach (MonoBehaviour m in g.GetComponents<MonoBehaviour>())
+			foreach (Material mat in m.GetType().GetFields().Where(f => f.FieldType == typeof(Material)).Select(f => (Material)f.GetValue(m)).Where(x => x != null))
+				output.WriteLine($"  material {mat.name}: " + string.Join(" ", mat.Describe()));
 		foreach (Text x in g.GetComponents<Text>()) output.WriteLine($"  text \"{x.text}\" alpha {x.color.a:0.##}");
 		foreach (TextMesh x in g.GetComponents<TextMesh>()) output.WriteLine($"  text \"{x.text}\" alpha {x.color.a:0.##}");
 	}

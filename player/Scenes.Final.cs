@@ -25,7 +25,7 @@ public static partial class Scenes
 		final.activateAtStart = false;
 		for (int i = 0; i < 4; i++)
 		{
-			float y = 0.8f - 0.45f * i;
+			float y = 0.9f - 0.32f * i;
 			FinalPanel.Locker locker = new FinalPanel.Locker();
 			locker.activator = Switch("FinalLocker" + i, colors, 0.3f, y);
 			locker.activator.canInterract = false;
@@ -33,7 +33,7 @@ public static partial class Scenes
 				locker.unlockers[j] = Shape("FinalLocker" + i + "Unlocker" + j, colors, 0.6f + 0.18f * j, y, -0.1f, 0.12f);
 			final.lockers[i] = locker;
 		}
-		final.finalActivator = Switch("FinalActivator", colors, 0.7f, -0.85f);
+		final.finalActivator = Switch("FinalActivator", colors, 0.7f, -0.4f);
 		final.finalActivator.canInterract = false;
 		final.finalLandscape = matFinalLandscape;
 		final.camEffect = matCamEffect;
@@ -53,14 +53,18 @@ public static partial class Scenes
 		// The explorers' messages: a uGUI text on a background; the trio buttons and the final page button on the swirls panel.
 		GameObject messageCanvas = UI("FinalMessageCanvas", null);
 		Add<Canvas>(messageCanvas);
+		GameObject swirls = panels[3];
+		CustomButtonClick goFinalPage = PushButton("ButtonGoFinalPage", swirls, 0.95f, -0.05f, "Final page", 0.6f);
+		goFinalPage.canUse = false;
+		GameObject[] trio = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+			trio[i] = PushButton("ButtonTrio" + i, swirls, 0.6f + 0.35f * i, -0.4f, (i + 1).ToString(), 0.25f, 0.25f).gameObject;
+		// The message runs after the trio buttons, so the click that closes it doesn't open it again.
 		FinalMessage message = Add<FinalMessage>(Obj("FinalMessage"));
+		message.buttonGoFinalPage = goFinalPage;
+		message.buttonTrio = trio;
 		message.backgroundMessage = Add<Image>(UI("FinalMessageBackground", messageCanvas));
 		message.textMessage = UIText("FinalMessageText", messageCanvas);
-		GameObject swirls = panels[3];
-		message.buttonGoFinalPage = PushButton("ButtonGoFinalPage", swirls, 0.95f, -0.05f, "Final page", 0.6f);
-		message.buttonGoFinalPage.canUse = false;
-		for (int i = 0; i < 3; i++)
-			message.buttonTrio[i] = PushButton("ButtonTrio" + i, swirls, 0.6f + 0.35f * i, -0.4f, (i + 1).ToString(), 0.25f, 0.25f).gameObject;
 
 		// The escape menu, in front of the panels: quit, erase and options, each confirmed by a caption.
 		GameObject exit = Obj("MenuExit", null, 0, 100, -4);

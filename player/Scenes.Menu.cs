@@ -182,7 +182,7 @@ public static partial class Scenes
 		theScan.myCustomButton = Switch("ScanButton", swirls, 0.7f, 0.35f);
 		CustomToggle[] findC = { scan[0], scan[3], scan[1], scan[2] }, unlockC = { osc[2], scan[4], scan[11], scan[12] };
 		float[] depthC = { 0.1f, 0.2f, 0.15f, 0.05f };
-		Vector2[] posC = { new Vector2(0.35f, 0.4f), new Vector2(0.65f, 0.75f), new Vector2(0.15f, 0.15f), new Vector2(0.9f, 0.45f) };
+		Vector2[] posC = { new Vector2(0.35f, 0.4f), new Vector2(0.65f, 0.75f), new Vector2(0.25f, 0.75f), new Vector2(0.9f, 0.45f) };
 		for (int i = 0; i < 4; i++)
 		{
 			TreasureC c = MakeTreasure<TreasureC>("TreasureC" + i, Treasure.TypeTreasure.TreasureScan, posC[i].x, posC[i].y, findC[i], unlockC[i]);

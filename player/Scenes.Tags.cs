@@ -79,6 +79,7 @@ public static partial class Scenes
 		group.arrowUp = menuArrowUp;
 		group.arrowDown = menuArrowDown;
 		group.mySymbolNew = Shape("ToggleGroupNotesSymbolNew", menu, tabX[3] + 0.11f, 1.04f, -0.15f, 0.05f);
+		group.mySymbolNew.GetComponent<Renderer>().enabled = false;
 		customMenu.toggleGroups[3] = group;
 
 		// The preset prefab: its name and its go and delete buttons.

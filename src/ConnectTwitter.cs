@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Entry to the sharing menu. Only its open state and the button that opens it are kept here;
-/// nothing opens the menu, so menuIsOpen stays false.
+/// Plain stand-in for the sharing and sign-in service, which is not rebuilt here. Only the sharing
+/// menu's open state and the button that opens it are kept; nothing opens the menu, so menuIsOpen
+/// stays false.
 /// </summary>
 public class ConnectTwitter : MonoBehaviour {
 	public static ConnectTwitter Instance;

@@ -60,7 +60,10 @@ public class FinalMessage : MonoBehaviour {
 		messages[3]+="I was wrong.";
 
 		buttonGoFinalPage.OnClicked += OpenFinalPage;
-		for(int i=0;i<3;i++){ int index = i; buttonTrio[i].GetComponent<CustomButtonClick>().OnClicked += () => AfficheMessage(index); }
+		for(int i=0;i<3;i++){
+			int index = i;
+			buttonTrio[i].GetComponent<CustomButtonClick>().OnClicked += () => AfficheMessage(index);
+		}
 
 		// Missing data defaults to "0,0,0", and writing it back makes sure the key exists. The
 		// loop below needs at least three comma-separated fields.

@@ -116,6 +116,10 @@ public class World : MonoBehaviour
 
         MoveView();
 
+        // The zoom and the view's position go on the landscape, beside the frequencies.
+        mySliderZoom.myMat.SetFloat("_" + mySliderZoom.valueName, zoomWorld);
+        mySliderZoom.myMat.SetVector("_ShowPositionInWorld", showPositionInWorld);
+
         posPoint = MyHelper.GetPositionOnWorld(MyHelper.Modulo(-showPositionInWorld, 1f));
         pointeur.transform.position = posPoint;
 

@@ -46,8 +46,14 @@ public sealed class Game : IDisposable
 		return output.ToString().Substring(from);
 	}
 
-	/// <summary>A left click on an object of the game (through the camera that shows it).</summary>
-	public void Click(string name) => Do("point " + name, "frames 1", "down 0", "frames 1", "up 0", "frames 1");
+	/// <summary>A left click on an object of the game (through the camera that shows it), at a point on the screen.</summary>
+	public void Click(string name)
+	{
+		Do("point " + name);
+		Assert.InRange(Input.mousePosition.x, 0, Screen.width);
+		Assert.InRange(Input.mousePosition.y, 0, Screen.height);
+		Do("frames 1", "down 0", "frames 1", "up 0", "frames 1");
+	}
 
 	/// <summary>Takes an object with the left button, moves the mouse by (dx, dy) pixels, lets go.</summary>
 	public void Drag(string name, float dx, float dy, int frames = 10)

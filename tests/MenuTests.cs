@@ -54,6 +54,7 @@ public class MenuTests
 		Assert.True(Shown("ToggleAltMap0Empty"));
 		Assert.True(Shown("ToggleAltMap1New"));
 		Assert.True(Shown("ToggleGroupAltMapSymbolNew"));
+		Assert.False(Shown("ToggleGroupNotesSymbolNew"));
 		game.Click("ToggleAltMap1");
 		Assert.False(Shown("ToggleAltMap1New"));
 		Assert.False(Shown("ToggleAltMap1Empty"));
@@ -139,7 +140,8 @@ public class MenuTests
 			game.Do("wait 2.1");
 			Assert.Contains($"text FinalMessageText: \"{names[i]}", game.Do("screen FinalMessageText"));
 			Assert.Contains("alpha 1", game.Do("screen FinalMessageText"));
-			ClickAway(game);
+			// A click closes it, on the button that opened it too.
+			game.Click("ButtonTrio" + i);
 			game.Do("wait 2.1");
 			Assert.Contains("alpha 0", game.Do("screen FinalMessageText"));
 		}

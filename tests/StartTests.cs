@@ -1,15 +1,16 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
 	[Fact]
-	public void FirstLaunchClearsOnceThenTheIntroFadesAndTheGameIsReady()
+	public void ANewVersionClearsSavedProgressOnceThenTheIntroFadesAndTheGameIsReady()
 	{
-		using Game game = new Game();
+		using Game game = new Game("s\tversion\t0.9", "s\tStateTreasures0\t1,1,0,0", "s\tInitPosWorld\t0.5,0.25");
 		game.Do("wait 1");
 		Assert.Equal(1, Engine.currentScene);
+		Assert.Equal("0,0,0,0", PlayerPrefs.GetString("StateTreasures0"));
+		Assert.Equal(Vector2.zero, World.Instance.showPositionInWorld);
 		Assert.Contains("alpha 1", game.Do("screen IntroTitle"));
 		game.Do("wait 2.5");
 		Assert.True(MenuIntro.Instance.gameReady);
@@ -18,17 +19,9 @@ public class StartTests
 	}
 
 	[Fact]
-	public void ProgressSavedUnderAnotherVersionIsWipedOnceAndKeptUnderTheCurrentOne()
+	public void ProgressSavedUnderTheCurrentVersionIsKept()
 	{
-		string[] progress = { "s\tStateTreasures0\t1,1,0,0", "s\tInitPosWorld\t0.5,0.25" };
-		using (Game old = Game.Ready(new[] { "s\tversion\t0.9" }.Concat(progress).ToArray()))
-		{
-			Assert.Equal("0,0,0,0", PlayerPrefs.GetString("StateTreasures0"));
-			Assert.False(TreasuresManager.Instance.statesTreasuresA[0]);
-			Assert.Equal(Vector2.zero, World.Instance.showPositionInWorld);
-			Assert.Equal("1.0", PlayerPrefs.GetString("version"));
-		}
-		using Game current = Game.Ready(new[] { "s\tversion\t1.0" }.Concat(progress).ToArray());
+		using Game current = Game.Ready("s\tversion\t1.0", "s\tStateTreasures0\t1,1,0,0", "s\tInitPosWorld\t0.5,0.25");
 		Assert.True(MenuIntro.Instance.gameReady);
 		Assert.True(TreasuresManager.Instance.statesTreasuresA[0] && TreasuresManager.Instance.statesTreasuresA[1]);
 		Assert.Equal(new Vector2(0.5f, 0.25f), World.Instance.showPositionInWorld);

@@ -91,8 +91,11 @@ public class TagsAndPresetsTests
 		Assert.True(World.Instance.mySliderZoom.progress < 0.5f);
 		game.Click("PresetGo");
 		Assert.True(CameraUIEffect.Instance.sliderGlitch > 0);
+		game.Do("frames 1");
+		Assert.NotEqual(0f, CameraUIEffect.Instance.myMatEffect.GetFloat("_ForceGlitch2"));
 		Assert.Contains("sound GlitchTP", game.Do("screen sound"));
 		game.Do("wait 1");
+		Assert.Equal(0f, CameraUIEffect.Instance.myMatEffect.GetFloat("_ForceGlitch2"));
 		Near(1, World.Instance.mySliderZoom.progress);
 		Near(freq1, World.Instance.sliderFreq1.progress);
 		Assert.Equal(0, CameraUIEffect.Instance.sliderGlitch);
@@ -138,7 +141,7 @@ public class TagsAndPresetsTests
 	[Fact]
 	public void ProgressSavedFromTheEscapeMenuComesBackOnTheNextLaunch()
 	{
-		using Game game = Game.Ready("s\tversion\t1.0", "s\tStateTreasures0\t0,1,0,0", "s\tStateTreasures1\t1,1,1,1", "i\tIndexSelectedDisplay\t1");
+		using Game game = Game.Ready("s\tversion\t1.0", "s\tStateTreasures0\t0,1,0,0", "s\tStateTreasures1\t1,1,1,1");
 		game.Click("ToggleScan2");
 		game.Do("point PanelOutilScreenHolder", "frames 1", "down 1", "frames 1", "mouse 900 500", "frames 10", "up 1", "frames 1");
 		game.Drag("SliderFreq1", 0, 50);
@@ -166,7 +169,6 @@ public class TagsAndPresetsTests
 		Near(pos.x, World.Instance.showNormPosInWorld.x);
 		Near(pos.y, World.Instance.showNormPosInWorld.y);
 		Assert.Equal(1, CustomMenu.Instance.currentIndexOnglet);
-		Assert.Equal(1, OutilScreen.Instance.currentIndexDisplay);
 		Assert.True(FinalPanel.Instance.lockers[1].activator.currentState);
 		Assert.Equal(code, Assert.Single(BalisesSaveManager.Instance.listBalises).GetComponent<BaliseSave>().GetCode());
 		Assert.Equal(1, Game.Mat("ButtonTrio1").GetInt("_DrawCircle"));

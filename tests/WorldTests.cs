@@ -53,6 +53,8 @@ public class WorldTests
 		game.Drag("SliderZoom", 0, -65);
 		Assert.Equal(W.mySliderZoom.currentValue, W.zoomWorld);
 		Assert.InRange(W.zoomWorld, 0.12f, 0.16f);
+		Assert.Equal(W.zoomWorld, Scenes.matTopography.GetFloat("_Zoom"));
+		Assert.Equal((Vector4)W.showPositionInWorld, Scenes.matTopography.GetVector("_ShowPositionInWorld"));
 	}
 
 	[Fact]
@@ -96,7 +98,8 @@ public class WorldTests
 	[Fact]
 	public void RightDragMovesAPanelWheelResizesItLayoutIsSavedAndF3StoresItAsDefault()
 	{
-		using Game game = Game.Ready();
+		// The heights pad from saved values: placed at random, its handle may cover the holder's centre.
+		using Game game = Game.Ready("s\tversion\t1.0", "f\tSquareHeightsHandleX\t0.4", "f\tSquareHeightsHandleY\t0.4");
 		Transform panel = Player.Object("PanelLandscape").transform;
 		Vector3 pos = panel.position;
 		float scale = panel.localScale.x;
@@ -126,7 +129,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void FramesChainTheMaterialsReadTheReliefBackTreasuresSitOnTheTerrainAndPresetsGlitchTheCamera()
+	public void FramesChainTheMaterialsReadTheReliefBackAndTreasuresSitOnTheTerrain()
 	{
 		using Game game = Game.Ready();
 		DrawQuadShade draw = Game.Get<DrawQuadShade>("MainCamera");
@@ -148,17 +151,6 @@ public class WorldTests
 		Vector3 onTerrain = MyHelper.GetPositionOnWorld(treasure.posOnTexture) + Vector3.up * 0.1f;
 		Assert.True(Vector3.Distance(start, onTerrain) > 1);
 		Assert.True(Vector3.Distance(onTerrain, treasure.transform.position) < 0.001f);
-
-		game.Click("TabNotes");
-		game.Do("type InputPresetName here");
-		game.Click("ButtonAddPreset");
-		game.Click("PresetGo");
-		game.Do("frames 1");
-		CameraUIEffect effect = Game.Get<CameraUIEffect>("MainCamera");
-		Assert.True(effect.sliderGlitch > 0);
-		Assert.NotEqual(0f, effect.myMatEffect.GetFloat("_ForceGlitch2"));
-		game.Do("wait 1");
-		Assert.Equal(0f, effect.myMatEffect.GetFloat("_ForceGlitch2"));
 	}
 
 	[Fact]

@@ -130,6 +130,7 @@ namespace UnityEngine
 		public float GetFloat(string n) => floats.TryGetValue(n, out float v) ? v : 0;
 		public void SetInt(string n, int v) { floats[n] = v; }
 		public int GetInt(string n) => (int)GetFloat(n);
+		public void SetVector(string n, Vector4 v) { vectors[n] = v; }
 		public Vector4 GetVector(string n) => vectors.TryGetValue(n, out Vector4 v) ? v : Vector4.zero;
 		public void SetColor(string n, Color c) { vectors[n] = c; }
 		public Color GetColor(string n) => GetVector(n);
