@@ -20,7 +20,6 @@ namespace UnityEngine
 		[System.NonSerialized] internal bool awoken;
 
 		public bool isPlaying => startedAt >= 0 && clip != null && (loop || (Time.time - startedAt) * Mathf.Abs(pitch) < clip.length);
-		public float time => isPlaying ? ((Time.time - startedAt) * Mathf.Abs(pitch)) % clip.length : 0;
 		public void Play() { startedAt = Time.time; }
 		public void Stop() { startedAt = -1; }
 	}

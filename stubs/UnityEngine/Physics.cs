@@ -16,7 +16,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform => collider.transform;
 	}
 
 	public class Collider : Component
@@ -56,8 +55,6 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers);
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Raycast(ray, out hit, maxDistance, DefaultRaycastLayers);
 		// The colliders and their world boxes, taken once a frame: as in Unity, queries see the
 		// transforms as they were when the physics scene was last synced.
 		static List<(Collider collider, Bounds bounds)> scene;

@@ -12,7 +12,7 @@ namespace UnityEngine
 		public float fieldOfView = 60;
 		public bool orthographic;
 		public float orthographicSize = 5;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000;
+		public float nearClipPlane = 0.3f;
 		public float depth;
 		public int cullingMask = -1;
 		public RenderTexture targetTexture;
@@ -63,16 +63,6 @@ namespace UnityEngine
 			}
 			set { sharedMaterial = value; ownMaterial = true; }
 		}
-		public Material[] materials { get => new[] { material }; set => material = value[0]; }
-		public Bounds bounds
-		{
-			get
-			{
-				Bounds b = new Bounds(transform.TransformPoint(new Vector3(-0.5f, -0.5f, -0.5f)), Vector3.zero);
-				for (int i = 1; i < 8; i++) b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f)));
-				return b;
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -95,7 +85,6 @@ namespace UnityEngine
 	{
 		public float intensity = 1;
 		public float shadowStrength = 1;
-		public Color color = Color.white;
 	}
 
 	public class Shader : Object
@@ -133,7 +122,6 @@ namespace UnityEngine
 		public Vector4 GetVector(string n) => vectors.TryGetValue(n, out Vector4 v) ? v : Vector4.zero;
 		public void SetColor(string n, Color c) { vectors[n] = c; }
 		public Color GetColor(string n) => GetVector(n);
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public void SetTexture(string n, Texture t) { textures[n] = t; }
 		public Texture GetTexture(string n) => textures.TryGetValue(n, out Texture t) ? t : null;
 		public void SetTextureOffset(string n, Vector2 o) { offsets[n] = o; }
@@ -149,9 +137,9 @@ namespace UnityEngine
 			.OrderBy(s => s, StringComparer.Ordinal);
 	}
 
-	public enum TextureFormat { ARGB32 = 5, RGBA32 = 4, RGB24 = 3 }
+	public enum TextureFormat { ARGB32 = 5 }
 	public enum TextureWrapMode { Repeat, Clamp }
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 
 	public class Texture : Object
 	{
@@ -190,8 +178,6 @@ namespace UnityEngine
 		public static RenderTexture active;
 		internal Color color = Color.black;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-		public bool Create() => true;
-		public void Release() { }
 	}
 
 	public static class Graphics
@@ -230,7 +216,6 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static readonly List<(Rect rect, string text)> labels = new List<(Rect, string)>();
-		public static void Label(Rect r, string text) { labels.Add((r, text)); }
 		public static void Label(Rect r, string text, GUIStyle style) { labels.Add((r, text)); }
 	}
 
@@ -245,7 +230,6 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public int length => keys.Length;
 		public float Evaluate(float t)
 		{
 			if (keys.Length == 0) return 0;

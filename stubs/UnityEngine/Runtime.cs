@@ -22,10 +22,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space, Delete, UpArrow, DownArrow, RightArrow, LeftArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, LeftShift, RightShift, LeftControl, RightControl
+		Return, Escape, Space, M, F3, F9
 	}
 
 	/// <summary>Input as the host feeds it: the mouse, buttons and keys pressed this frame, the wheel.</summary>
@@ -139,7 +136,6 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		public static void LoadScene(string name) { Engine.RequestLoad(name); }
-		public static void LoadScene(int index) { Engine.RequestLoad(index); }
 	}
 }
 
