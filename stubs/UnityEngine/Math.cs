@@ -73,6 +73,7 @@ namespace UnityEngine
 		public static Vector4 zero => new Vector4(0, 0, 0, 0);
 		public static float Distance(Vector4 a, Vector4 b) =>
 			Mathf.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z) + (a.w - b.w) * (a.w - b.w));
+		public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0, 0);
 		public override string ToString() => $"({x:F2}, {y:F2}, {z:F2}, {w:F2})";
 	}
 
