@@ -138,13 +138,14 @@ public class Player
 		if (r != null)
 			output.WriteLine($"  renderer {(r.enabled ? "on" : "off")}: " + (r.sharedMaterial == null ? "" : string.Join(" ", r.sharedMaterial.Describe())));
 		foreach (MonoBehaviour m in g.GetComponents<MonoBehaviour>())
+		{
 			output.WriteLine($"  {m.GetType().Name}: " + string.Join(" ", m.GetType().GetFields()
 				.Where(f => !f.IsStatic && (f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string) || f.FieldType == typeof(Vector2) || f.FieldType == typeof(Vector3)))
 				.Select(f => $"{f.Name}={Value(f.GetValue(m))}")));
-		// The materials a script writes (a control's myMat): their values too.
-		foreach (MonoBehaviour m in g.GetComponents<MonoBehaviour>())
+			// The materials the script writes (a control's myMat): their values too.
 			foreach (Material mat in m.GetType().GetFields().Where(f => f.FieldType == typeof(Material)).Select(f => (Material)f.GetValue(m)).Where(x => x != null))
 				output.WriteLine($"  material {mat.name}: " + string.Join(" ", mat.Describe()));
+		}
 		foreach (Text x in g.GetComponents<Text>()) output.WriteLine($"  text \"{x.text}\" alpha {x.color.a:0.##}");
 		foreach (TextMesh x in g.GetComponents<TextMesh>()) output.WriteLine($"  text \"{x.text}\" alpha {x.color.a:0.##}");
 	}

@@ -116,7 +116,7 @@ public class World : MonoBehaviour
 
         MoveView();
 
-        // The zoom and the view's position go on the landscape, beside the frequencies.
+        // The zoom and the view's position go on the landscape too, once the view has moved.
         mySliderZoom.myMat.SetFloat("_" + mySliderZoom.valueName, zoomWorld);
         mySliderZoom.myMat.SetVector("_ShowPositionInWorld", showPositionInWorld);
 

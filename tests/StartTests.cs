@@ -10,6 +10,7 @@ public class StartTests
 		game.Do("wait 1");
 		Assert.Equal(1, Engine.currentScene);
 		Assert.Equal("0,0,0,0", PlayerPrefs.GetString("StateTreasures0"));
+		Assert.False(TreasuresManager.Instance.statesTreasuresA[0]);
 		Assert.Equal(Vector2.zero, World.Instance.showPositionInWorld);
 		Assert.Contains("alpha 1", game.Do("screen IntroTitle"));
 		game.Do("wait 2.5");
