@@ -440,6 +440,9 @@ public class AudioManager : MonoBehaviour {
 		{
 			audioSource.pitch = pitch;
 		}
+		// The target includes the slider and intro factors, so the lerp and the snap compare the
+		// stored volume with the level it settles at.
+		volume *= multVolumeSounds * multIntro;
 		float finalValue = Mathf.Lerp(audioSource.volume, 
 		                              volume, 
 		                              0.4f);
@@ -447,8 +450,6 @@ public class AudioManager : MonoBehaviour {
 		{
 			finalValue = volume;
 		}
-		// The stored volume includes the slider and intro factors, so the next frame's lerp starts
-		// from this scaled value, not the raw target.
-		audioSource.volume = (finalValue) * multVolumeSounds * multIntro;
+		audioSource.volume = finalValue;
 	}
 }

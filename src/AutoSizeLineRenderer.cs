@@ -16,11 +16,15 @@ public class AutoSizeLineRenderer : MonoBehaviour {
 		DrawQuadShade.OnPostRenderEvent += ChangeScale;
 
 	}
+
+	void OnDestroy()
+	{
+		DrawQuadShade.OnPostRenderEvent -= ChangeScale;
+	}
 	
 	void ChangeScale()
 	{
-		// The handler is never unsubscribed, so it may fire after this object is destroyed;
-		// Unity's null check skips destroyed instances.
+		// The handler is removed in OnDestroy; Unity's null check skips destroyed instances.
 		if (this != null)
 		{
 			// Width = 558 / screen height × base × reference scale; at 1116 px high with scale 1

@@ -70,7 +70,7 @@ public class Balise : MonoBehaviour {
 		posOnTexture = pos;
 
 		// Subscribes to the post-render event so the marker is re-placed after every frame's map
-		// render; GoDestroy sets toDie so the handler stops working once the object is destroyed.
+		// render; GoDestroy sets toDie so the handler stops working, and OnDestroy removes it.
 		DrawQuadShade.OnPostRenderEvent += MoveOnMap;
 		GenerateTitle(randomTitle);
 		
@@ -91,6 +91,10 @@ public class Balise : MonoBehaviour {
 		// MoveOnMap does nothing until Start has run, so the MoveOnMap call made from Init has no
 		// effect.
 		ready = true;
+	}
+
+	void OnDestroy() {
+		DrawQuadShade.OnPostRenderEvent -= MoveOnMap;
 	}
 
 
@@ -222,10 +226,10 @@ public class Balise : MonoBehaviour {
 		string textDisplayed = myTitle;
 
 		if(BalisesManager.Instance.balisesNear.Contains(this)){
-			// With more than 8 nearby markers, index 7 and those from 9 on are hidden, and index 8
-			// shows the overflow count instead, such as "[4 more]" for 12 markers.
+			// With more than 8 nearby markers, those from index 9 on are hidden, and index 8 shows
+			// the overflow count instead, such as "[4 more]" for 12 markers.
 			if(BalisesManager.Instance.balisesNear.Count > maxNumberTogglesShown){
-				if(BalisesManager.Instance.balisesNear.IndexOf(this) >= maxNumberTogglesShown-1){
+				if(BalisesManager.Instance.balisesNear.IndexOf(this) >= maxNumberTogglesShown){
 					if(BalisesManager.Instance.balisesNear.IndexOf(this) == maxNumberTogglesShown){
 						textDisplayed = "["+(BalisesManager.Instance.balisesNear.Count - maxNumberTogglesShown)+" more]";
 					}else{

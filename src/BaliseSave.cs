@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 public class BaliseSave : MonoBehaviour {
@@ -47,42 +48,41 @@ public class BaliseSave : MonoBehaviour {
 
 	/// <summary>
 	/// Fields are read by fixed index in the exact order GetCode writes them; any change must be
-	/// mirrored there. Fewer than 27 entries throws, and parsing uses the current culture.
+	/// mirrored there. Fewer than 27 entries throws; numbers use the invariant culture both ways.
 	/// </summary>
 	public void InitFromCode(string [] code){
-		myValues.posOnMapX = float.Parse(code[0]);
-		myValues.posOnMapY = float.Parse(code[1]);
-		myValues.rotationMap = float.Parse(code[2]);
-		myValues.zoom = float.Parse(code[3]);
+		myValues.posOnMapX = float.Parse(code[0], CultureInfo.InvariantCulture);
+		myValues.posOnMapY = float.Parse(code[1], CultureInfo.InvariantCulture);
+		myValues.rotationMap = float.Parse(code[2], CultureInfo.InvariantCulture);
+		myValues.zoom = float.Parse(code[3], CultureInfo.InvariantCulture);
 
-		myValues.freq1 = float.Parse(code[4]);
-		myValues.freq2 = float.Parse(code[5]);
-		myValues.heightsA = float.Parse(code[6]);
-		myValues.heightsB = float.Parse(code[7]);
+		myValues.freq1 = float.Parse(code[4], CultureInfo.InvariantCulture);
+		myValues.freq2 = float.Parse(code[5], CultureInfo.InvariantCulture);
+		myValues.heightsA = float.Parse(code[6], CultureInfo.InvariantCulture);
+		myValues.heightsB = float.Parse(code[7], CultureInfo.InvariantCulture);
 
-		myValues.swirlsOrientation = float.Parse(code[8]);
-		myValues.swirlsStrength = float.Parse(code[9]);
-		myValues.wavesPos = float.Parse(code[10]);
+		myValues.swirlsOrientation = float.Parse(code[8], CultureInfo.InvariantCulture);
+		myValues.swirlsStrength = float.Parse(code[9], CultureInfo.InvariantCulture);
+		myValues.wavesPos = float.Parse(code[10], CultureInfo.InvariantCulture);
 
-		myValues.knobA = float.Parse(code[11]);
+		myValues.knobA = float.Parse(code[11], CultureInfo.InvariantCulture);
 
-		myValues.knobB = float.Parse(code[12]);
+		myValues.knobB = float.Parse(code[12], CultureInfo.InvariantCulture);
 
-		myValues.knobAB = float.Parse(code[13]);
+		myValues.knobAB = float.Parse(code[13], CultureInfo.InvariantCulture);
 		myValues.indexNode1 = int.Parse(code[14]);
 		myValues.indexNode2 = int.Parse(code[15]);
 		myValues.indexNode3 = int.Parse(code[16]);
 
-		myValues.autoSwirls = float.Parse(code[17]);
-		myValues.autoWaves = float.Parse(code[18]);
-		// The name is a raw field, so a name containing a comma shifts every later index when read
-		// back.
-		myValues.myName = code[19];
-		myValues.sensSwirls = float.Parse(code[20]);
-		myValues.sensWaves = float.Parse(code[21]);
+		myValues.autoSwirls = float.Parse(code[17], CultureInfo.InvariantCulture);
+		myValues.autoWaves = float.Parse(code[18], CultureInfo.InvariantCulture);
+		// The name is stored escaped, so a ',' or ';' in it splits neither the preset nor the list.
+		myValues.myName = System.Uri.UnescapeDataString(code[19]);
+		myValues.sensSwirls = float.Parse(code[20], CultureInfo.InvariantCulture);
+		myValues.sensWaves = float.Parse(code[21], CultureInfo.InvariantCulture);
 		myValues.doTopView =  int.Parse(code[22]);
 		myValues.doClouds =  int.Parse(code[23]);
-		myValues.sensSun = float.Parse(code[24]);
+		myValues.sensSun = float.Parse(code[24], CultureInfo.InvariantCulture);
 		myValues.doVoxel =  int.Parse(code[25]);
 		myValues.finalActiv = int.Parse(code[26]);
 	
@@ -98,37 +98,37 @@ public class BaliseSave : MonoBehaviour {
 	public string GetCode(){
 		string code = string.Empty;
 
-		code += myValues.posOnMapX.ToString()+",";
-		code += myValues.posOnMapY.ToString()+",";
-		code += myValues.rotationMap.ToString()+",";
-		code += myValues.zoom.ToString()+",";
+		code += myValues.posOnMapX.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.posOnMapY.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.rotationMap.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.zoom.ToString(CultureInfo.InvariantCulture)+",";
 		
-		code += myValues.freq1.ToString()+",";
-		code += myValues.freq2.ToString()+",";
-		code += myValues.heightsA.ToString()+",";
-		code += myValues.heightsB.ToString()+",";
+		code += myValues.freq1.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.freq2.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.heightsA.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.heightsB.ToString(CultureInfo.InvariantCulture)+",";
 		
-		code += myValues.swirlsOrientation.ToString()+",";
-		code += myValues.swirlsStrength.ToString()+",";
-		code += myValues.wavesPos.ToString()+",";
+		code += myValues.swirlsOrientation.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.swirlsStrength.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.wavesPos.ToString(CultureInfo.InvariantCulture)+",";
 
-		code += myValues.knobA.ToString()+",";
+		code += myValues.knobA.ToString(CultureInfo.InvariantCulture)+",";
 		
-		code += myValues.knobB.ToString()+",";
+		code += myValues.knobB.ToString(CultureInfo.InvariantCulture)+",";
 		
-		code += myValues.knobAB.ToString()+",";
+		code += myValues.knobAB.ToString(CultureInfo.InvariantCulture)+",";
 		code += myValues.indexNode1.ToString()+",";
 		code += myValues.indexNode2.ToString()+",";
 		code += myValues.indexNode3.ToString()+",";
 		
-		code += myValues.autoSwirls.ToString()+",";
-		code += myValues.autoWaves.ToString()+",";
-		code += myValues.myName+",";
-		code += myValues.sensSwirls.ToString()+",";
-		code += myValues.sensWaves.ToString()+",";
+		code += myValues.autoSwirls.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.autoWaves.ToString(CultureInfo.InvariantCulture)+",";
+		code += System.Uri.EscapeDataString(myValues.myName)+",";
+		code += myValues.sensSwirls.ToString(CultureInfo.InvariantCulture)+",";
+		code += myValues.sensWaves.ToString(CultureInfo.InvariantCulture)+",";
 		code += myValues.doTopView.ToString()+",";
 		code += myValues.doClouds.ToString()+",";
-		code += myValues.sensSun.ToString()+",";
+		code += myValues.sensSun.ToString(CultureInfo.InvariantCulture)+",";
 		code += myValues.doVoxel.ToString()+",";
 		code += myValues.finalActiv.ToString();
 		return code;

@@ -42,6 +42,10 @@ public class BaliseSaveOld : MonoBehaviour {
 		// Set last, so the MoveOnMap call inside GenerateTitle returns early.
 		everythingReady = true;
 	}
+
+	void OnDestroy() {
+		DrawQuadShade.OnPostRenderEvent -= MoveOnMap;
+	}
 	
 	public void Init(BalisesSaveManager.BaliseValues reference) {
 		SetValues(reference);

@@ -106,8 +106,8 @@ public class CameraUIEffect : MonoBehaviour
                    
                 }
             }
-            // Both strengths scale with the slider, so sliderGlitch 0.5 limits them to ±0.2.
-            valueGlitch = sliderGlitch * Random.Range(-0.4f, 0.4f);
+            // Both strengths scale with the slider, so sliderGlitch 0.5 limits them to ±0.2; the
+            // first keeps the calm or burst state chosen above.
             valueGlitch2 = sliderGlitch * Random.Range(-0.4f, 0.4f);
         }
         else
@@ -117,7 +117,7 @@ public class CameraUIEffect : MonoBehaviour
             valueGlitch2 = 0;
         }
 
-        m_Material.SetFloat("_ForceGlitch", valueGlitch);
+        m_Material.SetFloat("_ForceGlitch", sliderGlitch * valueGlitch);
         m_Material.SetFloat("_ForceGlitch2", valueGlitch2);
     }
 

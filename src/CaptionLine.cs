@@ -25,6 +25,10 @@ public class CaptionLine : MonoBehaviour {
 		 myLine = GetComponent<LineRenderer>();
 	}
 
+	void OnDestroy() {
+		DrawQuadShade.OnPostRenderEvent -= MoveOnMap;
+	}
+
 	public void Init(Vector2 _pos){
 		// The position is stored negated before it is used as the texture coordinate.
 		Vector2 posNorm = -_pos;

@@ -207,7 +207,7 @@ public class CustomToggleGroup : MonoBehaviour
         {
             // A click counts only when no menu is open, no panel is being dragged and OutilScreen
             // is visible.
-            if (Physics.Raycast(myCam.ScreenPointToRay(Input.mousePosition), out hit, 10000f, layerKnobs) && !World.Instance.aMenuIsOpen && hit.collider.gameObject == tog.gameObject && hit.collider.gameObject != GetActiveToggle().gameObject
+            if (Physics.Raycast(myCam.ScreenPointToRay(Input.mousePosition), out hit, 10000f, layerKnobs) && !World.Instance.aMenuIsOpen && hit.collider.gameObject == tog.gameObject && tog != GetActiveToggle()
                 && Input.GetMouseButtonDown(0) && !World.Instance.stuffSelected
                 && !OutilScreen.Instance.IsInvisible())
             {

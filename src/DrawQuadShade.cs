@@ -82,10 +82,12 @@ public class DrawQuadShade : MonoBehaviour {
 		this.textureGlobalRelief = new Texture2D(512,512,TextureFormat.ARGB32,false);
 		this.textureGlobalRelief.wrapMode = TextureWrapMode.Clamp;
 
-		// Both trash references start as the live relief texture and are reassigned at separate
-		// frame intervals in Render.
-		this.textureGlobalReliefTrashA = this.textureGlobalRelief;
-		this.textureGlobalReliefTrashB = this.textureGlobalRelief;
+		// Both trash textures are copies of the live relief, taken at separate frame intervals in
+		// Render.
+		this.textureGlobalReliefTrashA = new Texture2D(512,512,TextureFormat.ARGB32,false);
+		this.textureGlobalReliefTrashB = new Texture2D(512,512,TextureFormat.ARGB32,false);
+		this.textureGlobalReliefTrashA.wrapMode = TextureWrapMode.Clamp;
+		this.textureGlobalReliefTrashB.wrapMode = TextureWrapMode.Clamp;
 	}
 
 	private void Start(){
@@ -182,13 +184,14 @@ public class DrawQuadShade : MonoBehaviour {
 		this.listPixelsGlobalRelief = this.textureGlobalRelief.GetPixels32();
 
 		this.textureGlobalRelief.Apply();
-		// The intervals 10 and 13 differ, so the two references are reassigned on different
-		// frames.
+		// The intervals 10 and 13 differ, so the two copies are taken on different frames.
 		if(Time.frameCount % 10==0){
-			this.textureGlobalReliefTrashA = this.textureGlobalRelief;
+			this.textureGlobalReliefTrashA.SetPixels32(this.listPixelsGlobalRelief);
+			this.textureGlobalReliefTrashA.Apply();
 		}
 		if(Time.frameCount % 13==0){
-			this.textureGlobalReliefTrashB = this.textureGlobalRelief;
+			this.textureGlobalReliefTrashB.SetPixels32(this.listPixelsGlobalRelief);
+			this.textureGlobalReliefTrashB.Apply();
 		}
 		Graphics.SetRenderTarget(null);
 	}
@@ -203,11 +206,12 @@ public class DrawQuadShade : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Allocates a new 64x32 texture on each call. Each pixel keeps the running colour, picks a new
-	/// random colour about 11% of the time, or otherwise copies the pixel below about 20% of the
-	/// time, which gives vertical streaks.
+	/// Allocates a new 64x32 texture on each call and destroys the previous one. Each pixel keeps
+	/// the running colour, picks a new random colour about 11% of the time, or otherwise copies the
+	/// pixel below about 20% of the time, which gives vertical streaks.
 	/// </summary>
 	private void ApplyGlitch(){
+		Destroy(texGlitch);
 		texGlitch = new Texture2D(64, 32, TextureFormat.ARGB32, false);
 		texGlitch.hideFlags = HideFlags.DontSave;
 		texGlitch.wrapMode = TextureWrapMode.Repeat;

@@ -20,6 +20,10 @@ public class EmptyRepere : MonoBehaviour {
 		// Subscribes in Awake so the marker moves on the first rendered frame.
 		DrawQuadShade.OnPostRenderEvent += MoveOnMap;
 	}
+
+	void OnDestroy() {
+		DrawQuadShade.OnPostRenderEvent -= MoveOnMap;
+	}
 	
 	// Use this for initialization
 	void Start () {
@@ -35,8 +39,8 @@ public class EmptyRepere : MonoBehaviour {
 		this.goDestroy = true;
 	}
 	public virtual void MoveOnMap(){
-		// Compares against Unity's destroyed-object null, because this handler can still be
-		// reached through the static event after Destroy.
+		// Compares against Unity's destroyed-object null; OnDestroy removes this handler from the
+		// static event.
 		if(this != null){
 			if(!this.goDestroy){
 				Vector3 target = MyHelper.GetPositionOnWorld(this.posOnTexture) + Vector3.up * 0.1f;

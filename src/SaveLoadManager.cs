@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -63,9 +64,8 @@ public class SaveLoadManager : MonoBehaviour {
                 for (int i = 0; i < 7; i++)
                 {
                     string[] posPanelsValues = posPanelsTab[i].Split(","[0]);
-                    // float.Parse uses the current culture. It reads back the same text
-                    // SavePanelPositions wrote, since both sides format with that same culture.
-                    Vector3 posPanel = World.Instance.cameraInterface.ViewportToWorldPoint(new Vector3(float.Parse(posPanelsValues[0]), float.Parse(posPanelsValues[1]), 0));
+                    // Read in the invariant culture that SavePanelPositions writes with.
+                    Vector3 posPanel = World.Instance.cameraInterface.ViewportToWorldPoint(new Vector3(float.Parse(posPanelsValues[0], CultureInfo.InvariantCulture), float.Parse(posPanelsValues[1], CultureInfo.InvariantCulture), 0));
                     posPanel.z = panels[i].transform.position.z;
                     // limPos is set before the transform so the drag handler starts from the
                     // restored position.
@@ -74,7 +74,7 @@ public class SaveLoadManager : MonoBehaviour {
 
                     //scale
 
-                    panels[i].transform.localScale = Vector3.one * Mathf.Clamp(float.Parse(posPanelsValues[2]) * ((float)Screen.height / 800), panels[i].GetComponent<DragAndDroper>().minMaxScal.x, panels[i].GetComponent<DragAndDroper>().minMaxScal.y);
+                    panels[i].transform.localScale = Vector3.one * Mathf.Clamp(float.Parse(posPanelsValues[2], CultureInfo.InvariantCulture) * ((float)Screen.height / 800), panels[i].GetComponent<DragAndDroper>().minMaxScal.x, panels[i].GetComponent<DragAndDroper>().minMaxScal.y);
                 }
             }
         
@@ -219,11 +219,11 @@ public class SaveLoadManager : MonoBehaviour {
         for (int i = 0; i < panels.Length; i++)
         {
             Vector3 posPanel = World.Instance.cameraInterface.WorldToViewportPoint(panels[i].transform.position);
-            posPanels += posPanel.x;
+            posPanels += posPanel.x.ToString(CultureInfo.InvariantCulture);
             posPanels += ",";
-            posPanels += posPanel.y;
+            posPanels += posPanel.y.ToString(CultureInfo.InvariantCulture);
             posPanels += ",";
-            posPanels += panels[i].transform.localScale.y / ((float)Screen.height / 800);
+            posPanels += (panels[i].transform.localScale.y / ((float)Screen.height / 800)).ToString(CultureInfo.InvariantCulture);
             if (i < panels.Length - 1)
             {
                 posPanels += ";";
@@ -238,11 +238,11 @@ public class SaveLoadManager : MonoBehaviour {
         for (int i = 0; i < panels.Length; i++)
         {
             Vector3 posPanel = World.Instance.cameraInterface.WorldToViewportPoint(panels[i].transform.position);
-            posPanels += posPanel.x;
+            posPanels += posPanel.x.ToString(CultureInfo.InvariantCulture);
             posPanels += ",";
-            posPanels += posPanel.y;
+            posPanels += posPanel.y.ToString(CultureInfo.InvariantCulture);
             posPanels += ",";
-            posPanels += panels[i].transform.localScale.y / ((float)Screen.height / 800);
+            posPanels += (panels[i].transform.localScale.y / ((float)Screen.height / 800)).ToString(CultureInfo.InvariantCulture);
             if (i < panels.Length - 1)
             {
                 posPanels += ";";
@@ -472,7 +472,7 @@ public class SaveLoadManager : MonoBehaviour {
             myci.SaveValues();
         }
 
-        PlayerPrefs.SetString("InitPosWorld", World.Instance.showNormPosInWorld.x.ToString() + "," + World.Instance.showNormPosInWorld.y.ToString());
+        PlayerPrefs.SetString("InitPosWorld", World.Instance.showNormPosInWorld.x.ToString(CultureInfo.InvariantCulture) + "," + World.Instance.showNormPosInWorld.y.ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.SetInt("IndexSelectedOnglet", (int)CustomMenu.Instance.currentIndexOnglet);
         PlayerPrefs.SetInt("IndexSelectedDisplay", (int)OutilScreen.Instance.currentIndexDisplay);
         FinalPanel.Instance.SaveData();

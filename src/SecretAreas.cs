@@ -41,12 +41,11 @@ public class SecretAreas : MonoBehaviour
                     Mathf.Min(_baseWaves, myPhi) + 1 - Mathf.Max(_baseWaves, myPhi)
                 ) / (Mathf.Sqrt(2) / 2);
 
-            // Compares the current combo (w = 0) with this area's values plus phiDist as w. A
-            // perfect phase match therefore adds a full 1 along w, so this distance mixes the
-            // phase term in rather than measuring only x, y and z.
+            // Compares the current combo (w = 1) with this area's values plus phiDist as w, so a
+            // perfect phase match adds nothing along w and the distance is 0 at the area itself.
             currentDistanceValues = 
                 Vector4.Distance(
-                new Vector4(_currentComboValuesV3.x, _currentComboValuesV3.y, _currentComboValuesV3.z, 0f),
+                new Vector4(_currentComboValuesV3.x, _currentComboValuesV3.y, _currentComboValuesV3.z, 1f),
                 new Vector4(myPosValues.x, myPosValues.y, myPosValues.z, phiDist));
             
             // Caps the distance at 0.13, then maps 0.13 to 0 and 0.03 to 1. A distance of 0.08

@@ -47,8 +47,7 @@ public class Treasure : MonoBehaviour {
 
     public virtual void Awake()
     {
-        // This subscribes to a static event, so a destroyed treasure can still be called, which is
-        // why MoveOnMap checks this != null.
+        // This subscribes to a static event until OnDestroy; MoveOnMap still checks this != null.
         DrawQuadShade.OnPostRenderEvent += MoveOnMap;
 
         baseScale = transform.localScale;
@@ -67,6 +66,11 @@ public class Treasure : MonoBehaviour {
         {
             toggleToFindMe.myTreasures.Add(this);
         }
+    }
+
+    void OnDestroy()
+    {
+        DrawQuadShade.OnPostRenderEvent -= MoveOnMap;
     }
 
     public void InitState(bool keepAtStart)

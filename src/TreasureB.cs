@@ -69,7 +69,7 @@ public class TreasureB : Treasure
         // Orientation wraps around like an angle, so the circular distance on [0,1) is used,
         // doubled.
         float diffOrientation = Mathf.Min(Mathf.Abs(valueOrientationA - valueOrientationB), Mathf.Min(valueOrientationA, valueOrientationB) + 1 - Mathf.Max(valueOrientationA, valueOrientationB)) * 2;
-        diffOrientation = Mathf.Clamp01(MyHelper.Map((diffOrientation), 0.9f, 0.95f, 0.0f, 1.0f));
+        diffOrientation = Mathf.Clamp01(MyHelper.Map((diffOrientation), 0.1f, 0.05f, 0.0f, 1.0f));
         if (myFeedback != null)
         {
             myFeedback.GetComponent<Renderer>().material.SetFloat("_ProxyB", diffOrientation);

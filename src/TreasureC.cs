@@ -96,6 +96,7 @@ public class TreasureC : Treasure
         }
 
         myMat.SetFloat("_DepthOpacity", progressAlpha * multCorrectRamp);
+        myMat.SetFloat("_FeedbackDetect", feedbackDetect * multCorrectRamp);
 
         finalAlphaValue = progressAlpha * multCorrectRamp;
     }

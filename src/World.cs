@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Linq;
+using System.Globalization;
 using System.Collections.Generic;
 
 /// <summary>
@@ -88,7 +89,7 @@ public class World : MonoBehaviour
         if (initPos != string.Empty)
         {
             string[] values = initPos.Split(","[0]);
-            ForcePosOnMap(new Vector2(float.Parse(values[0]), float.Parse(values[1])));
+            ForcePosOnMap(new Vector2(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture)));
         }
     }
 

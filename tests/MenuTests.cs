@@ -27,7 +27,9 @@ public class MenuTests
 	[Fact]
 	public void TabsSwitchAndAFoundToggleShowsItsModelAndMessage()
 	{
-		using Game game = Game.Ready();
+		// Found but not active: hovering and clicking it works while no entry is active.
+		using Game game = Game.Ready(Version, "s\tStateToggles0\t100");
+		Assert.Equal(-1, World.Instance.scanModel.indexModel);
 		game.Click("ToggleScan0");
 		Assert.Equal(5, World.Instance.scanModel.indexModel);
 		Assert.Equal("Scan message 0", Message);
@@ -239,9 +241,14 @@ public class MenuTests
 	[Fact]
 	public void OptionsShowTheVolumeSlidersWhichSetTheMusicAndSoundsVolumes()
 	{
-		using Game game = Game.Ready();
+		using Game game = Game.Ready(Version, "f\tSliderSoundsVolume\t0.5");
 		AudioSource music = Game.Get<AudioSource>("AudioManager");
 		Assert.Equal(0.4f, music.volume, 3);
+		// A held stick's loop settles at its level times the sounds volume.
+		game.Do("point StickNavigation", "frames 1", "down 0", "frames 1", "mouse 772 780", "wait 1");
+		float level = 0.25f * World.Instance.myMover.valuesXY.magnitude;
+		Assert.Equal(level * 0.5f, Game.Get<AudioSource>("soundMoverNavigation").volume, 3);
+		game.Do("up 0", "wait 1");
 		Escape(game);
 		Assert.False(Player.Object("SliderMusicVolume").activeInHierarchy);
 		game.Click("ButtonOptions");

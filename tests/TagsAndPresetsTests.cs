@@ -141,38 +141,48 @@ public class TagsAndPresetsTests
 	[Fact]
 	public void ProgressSavedFromTheEscapeMenuComesBackOnTheNextLaunch()
 	{
-		using Game game = Game.Ready("s\tversion\t1.0", "s\tStateTreasures0\t0,1,0,0", "s\tStateTreasures1\t1,1,1,1");
-		game.Click("ToggleScan2");
-		game.Do("point PanelOutilScreenHolder", "frames 1", "down 1", "frames 1", "mouse 900 500", "frames 10", "up 1", "frames 1");
-		game.Drag("SliderFreq1", 0, 50);
-		game.Drag("StickNavigation", -50, 30, 30);
-		game.Click("FinalLocker1");
-		game.Click("ButtonTrio1");
-		game.Do("wait 2.5", "mouse 640 400", "down 0", "frames 1", "up 0", "wait 2.5");
-		game.Click("TabNotes");
-		game.Do("type InputPresetName Cliffs");
-		game.Click("ButtonAddPreset");
-		game.Click("TabAltMap");
-		Vector3 panel = Player.Object("PanelOutilScreen").transform.position;
-		float freq1 = World.Instance.sliderFreq1.progress;
-		Vector2 pos = World.Instance.showNormPosInWorld;
-		string code = BalisesSaveManager.Instance.listBalises[0].GetComponent<BaliseSave>().GetCode();
-		Assert.True(panel.x < 5 && freq1 > 0.6f && pos != Vector2.zero);
-		SaveAndQuit(game);
+		// Under a culture that writes decimals with a comma, and a preset name with a comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = ",";
+		try
+		{
+			using Game game = Game.Ready("s\tversion\t1.0", "s\tStateTreasures0\t0,1,0,0", "s\tStateTreasures1\t1,1,1,1");
+			game.Click("ToggleScan2");
+			game.Do("point PanelOutilScreenHolder", "frames 1", "down 1", "frames 1", "mouse 900 500", "frames 10", "up 1", "frames 1");
+			game.Drag("SliderFreq1", 0, 50);
+			game.Drag("StickNavigation", -50, 30, 30);
+			game.Click("FinalLocker1");
+			game.Click("ButtonTrio1");
+			game.Do("wait 2.5", "mouse 640 400", "down 0", "frames 1", "up 0", "wait 2.5");
+			game.Click("TabNotes");
+			game.Do("type InputPresetName Cliffs, north");
+			game.Click("ButtonAddPreset");
+			game.Click("TabAltMap");
+			Vector3 panel = Player.Object("PanelOutilScreen").transform.position;
+			float freq1 = World.Instance.sliderFreq1.progress;
+			Vector2 pos = World.Instance.showNormPosInWorld;
+			string code = BalisesSaveManager.Instance.listBalises[0].GetComponent<BaliseSave>().GetCode();
+			Assert.True(panel.x < 5 && freq1 > 0.6f && pos != Vector2.zero);
+			SaveAndQuit(game);
 
-		game.Relaunch();
-		Assert.Equal(new[] { false, true, false, false }, TreasuresManager.Instance.statesTreasuresA);
-		Assert.Equal(new[] { "TreasureA0", "TreasureA2", "TreasureA3" }, World.Instance.listTreasuresA.Select(t => t.name));
-		Assert.Equal(new[] { "100", "100", "101" }, CustomMenu.Instance.toggleGroups[0].myToggles.Take(3).Select(t => t.GetStateCode()));
-		Near(panel, Player.Object("PanelOutilScreen").transform.position, 0.02f);
-		Near(freq1, World.Instance.sliderFreq1.progress);
-		Near(pos.x, World.Instance.showNormPosInWorld.x);
-		Near(pos.y, World.Instance.showNormPosInWorld.y);
-		Assert.Equal(1, CustomMenu.Instance.currentIndexOnglet);
-		Assert.True(FinalPanel.Instance.lockers[1].activator.currentState);
-		Assert.Equal(code, Assert.Single(BalisesSaveManager.Instance.listBalises).GetComponent<BaliseSave>().GetCode());
-		Assert.Equal(1, Game.Mat("ButtonTrio1").GetInt("_DrawCircle"));
-		Assert.Equal(0, Game.Mat("ButtonTrio0").GetInt("_DrawCircle"));
+			game.Relaunch();
+			Assert.Equal(new[] { false, true, false, false }, TreasuresManager.Instance.statesTreasuresA);
+			Assert.Equal(new[] { "TreasureA0", "TreasureA2", "TreasureA3" }, World.Instance.listTreasuresA.Select(t => t.name));
+			Assert.Equal(new[] { "100", "100", "101" }, CustomMenu.Instance.toggleGroups[0].myToggles.Take(3).Select(t => t.GetStateCode()));
+			Near(panel, Player.Object("PanelOutilScreen").transform.position, 0.02f);
+			Near(freq1, World.Instance.sliderFreq1.progress);
+			Near(pos.x, World.Instance.showNormPosInWorld.x);
+			Near(pos.y, World.Instance.showNormPosInWorld.y);
+			Assert.Equal(1, CustomMenu.Instance.currentIndexOnglet);
+			Assert.True(FinalPanel.Instance.lockers[1].activator.currentState);
+			BaliseSave preset = Assert.Single(BalisesSaveManager.Instance.listBalises).GetComponent<BaliseSave>();
+			Assert.Equal(code, preset.GetCode());
+			Assert.Equal("Cliffs, north", preset.title.text);
+			Assert.Equal(1, Game.Mat("ButtonTrio1").GetInt("_DrawCircle"));
+			Assert.Equal(0, Game.Mat("ButtonTrio0").GetInt("_DrawCircle"));
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	const string Reef = "0.11,0.22,0.33,0.44,0.55,0.66,0.77,0.88,0.12,0.23,0.34,0.45,0.56,0.67,2,1,0,0,0,Reef,-1,1,1,0,-1,1,1";

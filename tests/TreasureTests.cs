@@ -78,8 +78,7 @@ public class TreasureTests
 	{
 		using Game game = Game.Ready();
 		TreasureB b = Game.Get<TreasureB>("TreasureB0");
-		// Its orientation 0.25 is matched half a turn away (TreasureB.UpdateFeedback maps the distance 0.9..0.95 to 0..1).
-		TurnTo(game, "RotorSwirls", 0.75f);
+		TurnTo(game, "RotorSwirls", 0.25f);
 		SlideTo(game, "SliderForceSwirls", 0.7f);
 		PadTo(game, 0.3f, 0.6f);
 		game.Do("wait 0.6");
@@ -191,7 +190,7 @@ public class TreasureTests
 		SlideTo(game, "SliderZoom", 1 / 3f + 0.025f);
 		Assert.Equal(0, c.finalAlphaValue);
 
-		TurnTo(game, "RotorSwirls", 0.75f);
+		TurnTo(game, "RotorSwirls", 0.25f);
 		PadTo(game, 0.3f, 0.6f);
 		SlideTo(game, "SliderForceSwirls", 0.72f);
 		game.Do("wait 0.6");

@@ -143,6 +143,13 @@ public class WorldTests
 		Assert.Same(draw.rt4, Game.Mat("MapB").GetTexture("_SwirlsValues"));
 		// The relief drawn (cleared white) is read back: the pointer stands at full height.
 		Assert.Equal(World.maxHeight, W.posPoint.y, 3);
+		// The trash textures keep copies of it; a new glitch texture destroys the one before.
+		Assert.NotSame(draw.textureGlobalRelief, draw.textureGlobalReliefTrashA);
+		Assert.Equal(draw.textureGlobalRelief.GetPixel(0, 0), draw.textureGlobalReliefTrashB.GetPixel(0, 0));
+		Texture glitch = Scenes.matGlobalRelief.GetTexture("_GlitchTexture");
+		Assert.NotNull(glitch);
+		for (int i = 0; i < 600 && (object)Scenes.matGlobalRelief.GetTexture("_GlitchTexture") == glitch; i++) game.Do("frames 1");
+		Assert.True(glitch == null);
 
 		TreasureA treasure = Game.Get<TreasureA>("TreasureA0");
 		Vector3 start = treasure.transform.position;

@@ -159,6 +159,7 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color c) { Pixels[Index(x, y)] = c; }
 		public Color GetPixel(int x, int y) => Pixels[Index(x, y)];
 		public Color32[] GetPixels32() => (Color32[])Pixels.Clone();
+		public void SetPixels32(Color32[] colors) { Array.Copy(colors, Pixels, Pixels.Length); }
 		public void Apply() { }
 		int Index(int x, int y) => wrapMode == TextureWrapMode.Repeat
 			? ((y % height + height) % height) * width + (x % width + width) % width
