@@ -193,8 +193,7 @@ public class AudioManager : MonoBehaviour {
 
 
 		//-- inventory scroll
-		float soundActionInventory = 0;
-		soundActionInventory = Mathf.Clamp01(Mathf.Abs(
+		float soundActionInventory = Mathf.Clamp01(Mathf.Abs(
 			CustomMenu.Instance.currentToggleGroup.myScroll.valuesXY.y));
 		// Scrolling is silenced when pushing toward an end whose arrow is hidden, i.e. when the
 		// list can't move further.
@@ -211,7 +210,7 @@ public class AudioManager : MonoBehaviour {
 			CustomMenu.Instance.currentToggleGroup.myScroll.valuesXY.y));
 		ModifySoundLoop(soundMoverInventory, soundActionInventory * 0.25f , soundPitchInventory * 2);
 		//-- navigation scroll
-		float soundActionNavigation = Vector2.Distance(Vector2.one * 0, World.Instance.myMover.valuesXY)	* 2.5f;
+		float soundActionNavigation = Vector2.Distance(Vector2.zero, World.Instance.myMover.valuesXY)	* 2.5f;
 		float soundPitchNavigation = MyHelper.Map(soundActionNavigation, 0, 1, 0, 0.6f);
 		ModifySoundLoop(soundMoverNavigation, soundActionNavigation * 0.1f, soundPitchNavigation);
 		//-- scan
@@ -328,7 +327,7 @@ public class AudioManager : MonoBehaviour {
 		{
 			return;
 		}
-		GameObject temp = Instantiate(prefabSound, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject temp = Instantiate(prefabSound, Vector3.zero, Quaternion.identity);
 		// Volume is scaled by the sounds slider at spawn time; later slider moves don't affect a
 		// playing one-shot.
 		temp.GetComponent<MySound>().InitAndPlay(clip, pitch, volume * multVolumeSounds);

@@ -252,7 +252,7 @@ public class Balise : MonoBehaviour {
 	void GenerateTitle(bool randomTitle) {
 		// The title object is instantiated separately rather than as a child, so GoDestroy must
 		// destroy it explicitly.
-		titleContainer = Instantiate(prefabTitle, transform.position + Vector3.up * transform.localScale.y, Quaternion.identity) as GameObject;
+		titleContainer = Instantiate(prefabTitle, transform.position + Vector3.up * transform.localScale.y, Quaternion.identity);
 
 		foreach(Transform child in titleContainer.transform){
 			// Only the first child tagged "titre" becomes the title; without one, title stays null

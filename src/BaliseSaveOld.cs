@@ -137,7 +137,7 @@ public class BaliseSaveOld : MonoBehaviour {
 	}
 	
 	void GenerateTitle() {
-		titleContainer = Instantiate(prefabTitle, transform.position + Vector3.up * transform.localScale.y, Quaternion.identity) as GameObject;
+		titleContainer = Instantiate(prefabTitle, transform.position + Vector3.up * transform.localScale.y, Quaternion.identity);
 		
 		foreach(Transform child in titleContainer.transform){
 			if(child.tag == "titre"){

@@ -68,7 +68,7 @@ public class BalisesManager : MonoBehaviour {
 
 		for (int i = 0; i < baliseToShow.Length; i++) {
 
-			GameObject generatedToggle = Instantiate(prefabToggleBalise) as GameObject;
+			GameObject generatedToggle = Instantiate(prefabToggleBalise);
 			generatedToggle.transform.SetParent(contentListBalises.gameObject.transform);
 
 
@@ -125,7 +125,7 @@ public class BalisesManager : MonoBehaviour {
 						// branch.
 						if(baliseThere.Count > -1){
 							
-						GameObject bal = Instantiate(prefabBalise,posPointeur,Quaternion.identity) as GameObject;
+						GameObject bal = Instantiate(prefabBalise,posPointeur,Quaternion.identity);
 							
 						bal.GetComponent<Balise>().Init(MyHelper.GetPosOnTextureFrom3DPoint(posPointeur));
 							

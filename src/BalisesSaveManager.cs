@@ -290,7 +290,7 @@ public class BalisesSaveManager : MonoBehaviour {
 	#region balise
 	private void CreateBaliseFromCode(string code) {
 		string[] myValues = code.Split(',');
-		GameObject instantiatedObject = Instantiate(prefabBaliseSave, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject instantiatedObject = Instantiate(prefabBaliseSave, Vector3.zero, Quaternion.identity);
 		instantiatedObject.transform.parent = this.gameObject.transform;
 		instantiatedObject.GetComponent<BaliseSave>().InitFromCode(myValues);
 		listBalises.Add(instantiatedObject);
@@ -322,7 +322,7 @@ public class BalisesSaveManager : MonoBehaviour {
 	/// The new preset starts from currentValues as captured on the latest frame.
 	/// </summary>
 	private void CreateNewBaliseWithName(string nameBalise) {
-		GameObject instantiatedObject = Instantiate(prefabBaliseSave, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject instantiatedObject = Instantiate(prefabBaliseSave, Vector3.zero, Quaternion.identity);
 		instantiatedObject.transform.parent = this.gameObject.transform;
 		instantiatedObject.GetComponent<BaliseSave>().Init(this.currentValues,nameBalise);
 		listBalises.Add(instantiatedObject);

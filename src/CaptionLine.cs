@@ -71,7 +71,7 @@ public class CaptionLine : MonoBehaviour {
 	}
 
 	private void GenerateTitle(){
-		this.titleContainer = Instantiate(prefabTitle,this.transform.position+Vector3.up*this.transform.localScale.y,Quaternion.identity) as GameObject;
+		this.titleContainer = Instantiate(prefabTitle,this.transform.position+Vector3.up*this.transform.localScale.y,Quaternion.identity);
 		foreach(Transform t in this.titleContainer.transform) {
 			// The first child tagged "titre" gets a random description; listDescriptions must not
 			// be empty.

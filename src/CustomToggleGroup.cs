@@ -38,7 +38,6 @@ public class CustomToggleGroup : MonoBehaviour
 
         // Child order from GetComponentsInChildren fixes which index SetStatesToggles writes to.
         myToggles = GetComponentsInChildren<CustomToggle>().ToList();
-        List<CustomToggle> tempList = myToggles.OrderBy(tog => tog.indexInList).ToList();
 
         UpdateAlreadyFoodToggles();
 
@@ -46,7 +45,7 @@ public class CustomToggleGroup : MonoBehaviour
 
     void Start()
     {
-        nameSave = gameObject.name.ToString();
+        nameSave = gameObject.name;
 
         float defaultValue = 0;
         // -1 marks "never saved", so the first run stores and uses 0.

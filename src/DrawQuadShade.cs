@@ -264,8 +264,7 @@ public class DrawQuadShade : MonoBehaviour {
 	public float GetValueOnTextureWorld(Vector2 normPosOnTexture){
 		int size = 512;
 		int index = Mathf.Clamp(size * Mathf.FloorToInt(normPosOnTexture.y*size) + Mathf.FloorToInt(normPosOnTexture.x*size),0,size*size-1);
-		float red = listPixelsGlobalRelief[index].g/255f;
-		return red;
+		return listPixelsGlobalRelief[index].g/255f;
 	}
 
 	/// <summary>

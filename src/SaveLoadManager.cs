@@ -151,7 +151,7 @@ public class SaveLoadManager : MonoBehaviour {
         GameObject insideP5 = panels[4].GetComponentInChildren<DragAndDroper>().holder;
         Rect insideP5Rect = BoundsToScreenRect(insideP5.GetComponent<Collider>().bounds);
 
-        Vector3 pppP5 = cam.ScreenToWorldPoint(new Vector3(0, 0, 0) + Vector3.up * (insideP5Rect.height / 2 - 20) + Vector3.right * insideP5Rect.width / 2);
+        Vector3 pppP5 = cam.ScreenToWorldPoint(Vector3.zero + Vector3.up * (insideP5Rect.height / 2 - 20) + Vector3.right * insideP5Rect.width / 2);
         pppP5.z = panels[4].transform.position.z;
         panels[4].GetComponent<DragAndDroper>().limPos = pppP5;
         panels[4].transform.position = panels[4].GetComponent<DragAndDroper>().limPos;
@@ -473,8 +473,8 @@ public class SaveLoadManager : MonoBehaviour {
         }
 
         PlayerPrefs.SetString("InitPosWorld", World.Instance.showNormPosInWorld.x.ToString(CultureInfo.InvariantCulture) + "," + World.Instance.showNormPosInWorld.y.ToString(CultureInfo.InvariantCulture));
-        PlayerPrefs.SetInt("IndexSelectedOnglet", (int)CustomMenu.Instance.currentIndexOnglet);
-        PlayerPrefs.SetInt("IndexSelectedDisplay", (int)OutilScreen.Instance.currentIndexDisplay);
+        PlayerPrefs.SetInt("IndexSelectedOnglet", CustomMenu.Instance.currentIndexOnglet);
+        PlayerPrefs.SetInt("IndexSelectedDisplay", OutilScreen.Instance.currentIndexDisplay);
         FinalPanel.Instance.SaveData();
         CustomMenu.Instance.SaveValuesDecalY();
         BalisesSaveManager.Instance.SaveCodeBalises();

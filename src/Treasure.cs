@@ -88,7 +88,7 @@ public class Treasure : MonoBehaviour {
 
 
 
-        myTarget = Instantiate(prefabTarget, Vector3.zero, Quaternion.identity) as GameObject;
+        myTarget = Instantiate(prefabTarget, Vector3.zero, Quaternion.identity);
         World.Instance.listTargets.Add(myTarget);
     }
 
@@ -257,9 +257,7 @@ public class Treasure : MonoBehaviour {
             {
                 if (toggleToFindMe != null)
                 {
-                    List<Treasure> tempList = toggleToFindMe.myTreasures;
-                    tempList.Remove(this);
-                    toggleToFindMe.myTreasures = tempList;
+                    toggleToFindMe.myTreasures.Remove(this);
 
                     // The toggle's "something left" feedback counts only entries that still exist.
                     toggleToFindMe.UpdateFeedbackSomethingLeft(toggleToFindMe.myTreasures.Where(tre => tre != null).ToList().Count > 0);
@@ -276,10 +274,10 @@ public class Treasure : MonoBehaviour {
         else
         {
 
-            GameObject repere = Instantiate(prefabEmptyRepere, transform.position, Quaternion.identity) as GameObject;
+            GameObject repere = Instantiate(prefabEmptyRepere, transform.position, Quaternion.identity);
             repere.GetComponent<EmptyRepere>().Init(new Vector2(posOnTexture.x, posOnTexture.y));
 
-            GameObject luciole = Instantiate(prefabLuciole, transform.position, Quaternion.identity) as GameObject;
+            GameObject luciole = Instantiate(prefabLuciole, transform.position, Quaternion.identity);
             luciole.GetComponent<LucioleTreasure>().Init(this, repere, objectiveCatch);
 
 
