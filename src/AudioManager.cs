@@ -158,9 +158,9 @@ public class AudioManager : MonoBehaviour {
 		float soundActionFreq2 = Mathf.Clamp01(Mathf.Abs(World.Instance.sliderFreq2.deltaProgress * 2f));
 		ModifySoundLoop(soundFreq2, soundActionFreq2);
 		//--forceSwirls
-		float soundActionSStrengthSwirls = Mathf.Clamp01(Mathf.Abs(World.Instance.mySliderForceSwirls.deltaProgress * 2.2f));
+		float soundActionStrengthSwirls = Mathf.Clamp01(Mathf.Abs(World.Instance.mySliderForceSwirls.deltaProgress * 2.2f));
 		float soundPitchForceSwirls = MyHelper.Map(World.Instance.mySliderForceSwirls.progress, 0, 1, 0.8f, 1.2f);
-		ModifySoundLoop(soundStrengthSwirls, soundActionSStrengthSwirls, soundPitchForceSwirls);
+		ModifySoundLoop(soundStrengthSwirls, soundActionStrengthSwirls, soundPitchForceSwirls);
 		//--heights
 		float soundActionHeights = Mathf.Clamp01(World.Instance.squareHeights.deltaProgress);
 		// Pitch grows with distance from the centre: 0 at centre, about 1.41 at a corner, mapped
@@ -266,22 +266,22 @@ public class AudioManager : MonoBehaviour {
 		ModifySoundLoop(soundDraddingPanel, maximumDrag * 2.5f, soundPitchDragPanel);
 
 		//resize panel
-		float mvSize = 0;
+		float maximumResize = 0;
 		float signSetting = 0;
 		foreach (GameObject panel in SaveLoadManager.Instance.panels)
 		{
-			float dtsPanel = panel.GetComponent<DragAndDroper>().deltaSize;
-			if (Mathf.Abs(dtsPanel) > mvSize)
+			float deltaSizePanel = panel.GetComponent<DragAndDroper>().deltaSize;
+			if (Mathf.Abs(deltaSizePanel) > maximumResize)
 			{
-				mvSize = Mathf.Abs(dtsPanel);
+				maximumResize = Mathf.Abs(deltaSizePanel);
 				// Keeps the signed value of the largest resize so growing raises pitch and
 				// shrinking lowers it: -0.5 gives 0.5, +0.5 gives 2.
-				signSetting = dtsPanel;
+				signSetting = deltaSizePanel;
 			}
 		}
 		float soundPitchResizePanel = MyHelper.Map(signSetting, -0.5f, 0.5f, 0.5f, 2);
-		mvSize = Mathf.Abs(mvSize);
-		ModifySoundLoop(soundResizePanel, mvSize * 1f, soundPitchResizePanel);
+		maximumResize = Mathf.Abs(maximumResize);
+		ModifySoundLoop(soundResizePanel, maximumResize * 1f, soundPitchResizePanel);
 
 		//scan
 		ModifySoundLoop(soundScanFinal, FinalPanel.Instance.valueAlphaDots * 0.45f);

@@ -148,15 +148,15 @@ public class BalisesManager : MonoBehaviour {
 			b.isFocused = (b == currentBalise && baliseSelected);
 		}
 
-		Balise [] baliSOrdered = balises.OrderBy(bal=>Vector3.Distance(bal.gameObject.transform.position,World.Instance.pointeur.transform.position)).ToArray();
+		Balise [] balisesOrdered = balises.OrderBy(bal=>Vector3.Distance(bal.gameObject.transform.position,World.Instance.pointeur.transform.position)).ToArray();
 
 
 		List<Balise> nearClose = new List<Balise>();
-		if(baliSOrdered.Length > 0){
+		if(balisesOrdered.Length > 0){
 			foreach(Balise b in balises){
 				// Exactly one marker is flagged closest, even when it is outside the 0.3 nearby
 				// radius.
-				b.isClosestToPointeur = (b == baliSOrdered[0]);
+				b.isClosestToPointeur = (b == balisesOrdered[0]);
 
 				if(Vector3.Distance(b.gameObject.transform.position,World.Instance.pointeur.transform.position) < 0.3f){
 					nearClose.Add(b);

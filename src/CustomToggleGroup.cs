@@ -39,7 +39,7 @@ public class CustomToggleGroup : MonoBehaviour
         // Child order from GetComponentsInChildren fixes which index SetStatesToggles writes to.
         myToggles = GetComponentsInChildren<CustomToggle>().ToList();
 
-        UpdateAlreadyFoodToggles();
+        UpdateAlreadyFoundToggles();
 
     }
 
@@ -69,7 +69,7 @@ public class CustomToggleGroup : MonoBehaviour
         PlayerPrefs.SetFloat(nameSave, decalY);
     }
 
-    public void UpdateAlreadyFoodToggles()
+    public void UpdateAlreadyFoundToggles()
     {
         alreadyFoundToggles = myToggles.Where(tog => tog.alreadyFound).OrderBy(tog => tog.indexInList).ToList();
     }
@@ -218,7 +218,7 @@ public class CustomToggleGroup : MonoBehaviour
 
                 if(!tog.isActive)
                 {
-                    SetOneToogleActive(tog);
+                    SetOneToggleActive(tog);
                 }
                    
             }
@@ -240,7 +240,7 @@ public class CustomToggleGroup : MonoBehaviour
         }
     }
 
-    void SetOneToogleActive(CustomToggle toggleActive)
+    void SetOneToggleActive(CustomToggle toggleActive)
     {
         foreach (CustomToggle tog in alreadyFoundToggles)
         {
@@ -298,7 +298,7 @@ public class CustomToggleGroup : MonoBehaviour
             togg.SetExist(true);
 
             // Rebuilds the list from alreadyFound flags, sorted by indexInList.
-            UpdateAlreadyFoodToggles();
+            UpdateAlreadyFoundToggles();
             CheckNew();
         }
     }

@@ -89,19 +89,19 @@ public class FinalMessage : MonoBehaviour {
 	}
 
 	public void UpdateTrioEnd(){
-		int rr = 0;
+		int countRead = 0;
 		// Reads buttonTrio[0..2], so all three buttons must be assigned.
 		for(int i=0;i<3;i++){
 			buttonTrio[i].GetComponent<Renderer>().material.SetInt("_DrawCircle", alreadyRead[i] ? 1 : 0);
 			buttonTrio[i].GetComponent<Renderer>().material.SetInt("_IndexColorIn", alreadyRead[i] ? 1 : 2);
 			buttonTrio[i].GetComponent<Renderer>().material.SetInt("_IndexColorInHover", alreadyRead[i] ? 1 : 2);
 			if(alreadyRead[i]){
-				rr+=1;
+				countRead+=1;
 			}
 		}
 		// The final page unlocks only once all three tracked messages have been read; nothing here
 		// locks it again.
-		if(rr==3){
+		if(countRead==3){
 			UnlockFinalPage();
 		}
 	}

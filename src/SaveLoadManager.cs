@@ -101,9 +101,9 @@ public class SaveLoadManager : MonoBehaviour {
         // Anchors panel 1 with its holder's top-left corner at 50 px right of the screen centre on
         // the top edge. Half the rect height is subtracted and half the width added because the
         // transform position is the holder's centre.
-        Vector3 pppP1 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width / 2 + 50, (float)Screen.height, 0) - Vector3.up * insideP1Rect.height / 2 + Vector3.right * insideP1Rect.width / 2);
-        pppP1.z = panels[0].transform.position.z;
-        panels[0].GetComponent<DragAndDroper>().limPos = pppP1;
+        Vector3 posP1 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width / 2 + 50, (float)Screen.height, 0) - Vector3.up * insideP1Rect.height / 2 + Vector3.right * insideP1Rect.width / 2);
+        posP1.z = panels[0].transform.position.z;
+        panels[0].GetComponent<DragAndDroper>().limPos = posP1;
         panels[0].transform.position = panels[0].GetComponent<DragAndDroper>().limPos;
 
         //panels 2
@@ -113,9 +113,9 @@ public class SaveLoadManager : MonoBehaviour {
         GameObject insideP2 = panels[1].GetComponentInChildren<DragAndDroper>().holder;
         Rect insideP2Rect = BoundsToScreenRect(insideP2.GetComponent<Collider>().bounds);
 
-        Vector3 pppP2 = cam.ScreenToWorldPoint(new Vector3(10, (float)Screen.height, 0) - Vector3.up * insideP2Rect.height / 2 + Vector3.right * insideP2Rect.width / 2);
-        pppP2.z = panels[1].transform.position.z;
-        panels[1].GetComponent<DragAndDroper>().limPos = pppP2;
+        Vector3 posP2 = cam.ScreenToWorldPoint(new Vector3(10, (float)Screen.height, 0) - Vector3.up * insideP2Rect.height / 2 + Vector3.right * insideP2Rect.width / 2);
+        posP2.z = panels[1].transform.position.z;
+        panels[1].GetComponent<DragAndDroper>().limPos = posP2;
         panels[1].transform.position = panels[1].GetComponent<DragAndDroper>().limPos;
 
         //panels 3
@@ -127,9 +127,9 @@ public class SaveLoadManager : MonoBehaviour {
 
         // Right-aligned near the top. The full height minus 60 px is used, not half the height, so
         // this panel's centre sits lower than the others.
-        Vector3 pppP3 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width, (float)Screen.height, 0) - Vector3.up * (insideP3Rect.height / 1 - 60) - Vector3.right * (insideP3Rect.width / 2 + 30));
-        pppP3.z = panels[2].transform.position.z;
-        panels[2].GetComponent<DragAndDroper>().limPos = pppP3;
+        Vector3 posP3 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width, (float)Screen.height, 0) - Vector3.up * (insideP3Rect.height / 1 - 60) - Vector3.right * (insideP3Rect.width / 2 + 30));
+        posP3.z = panels[2].transform.position.z;
+        panels[2].GetComponent<DragAndDroper>().limPos = posP3;
         panels[2].transform.position = panels[2].GetComponent<DragAndDroper>().limPos;
 
         //panels 4
@@ -140,9 +140,9 @@ public class SaveLoadManager : MonoBehaviour {
 
         // Uses panel 1's rect, not panel 4's, to offset this bottom-centre panel, so its placement
         // depends on panel 1's size.
-        Vector3 pppP4 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width / 2 - 90, 20, 0) + Vector3.up * insideP1Rect.height / 2 - Vector3.right * insideP1Rect.width / 2);
-        pppP4.z = panels[3].transform.position.z;
-        panels[3].GetComponent<DragAndDroper>().limPos = pppP4;
+        Vector3 posP4 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width / 2 - 90, 20, 0) + Vector3.up * insideP1Rect.height / 2 - Vector3.right * insideP1Rect.width / 2);
+        posP4.z = panels[3].transform.position.z;
+        panels[3].GetComponent<DragAndDroper>().limPos = posP4;
         panels[3].transform.position = panels[3].GetComponent<DragAndDroper>().limPos;
 
         //panels 5
@@ -151,9 +151,9 @@ public class SaveLoadManager : MonoBehaviour {
         GameObject insideP5 = panels[4].GetComponentInChildren<DragAndDroper>().holder;
         Rect insideP5Rect = BoundsToScreenRect(insideP5.GetComponent<Collider>().bounds);
 
-        Vector3 pppP5 = cam.ScreenToWorldPoint(Vector3.zero + Vector3.up * (insideP5Rect.height / 2 - 20) + Vector3.right * insideP5Rect.width / 2);
-        pppP5.z = panels[4].transform.position.z;
-        panels[4].GetComponent<DragAndDroper>().limPos = pppP5;
+        Vector3 posP5 = cam.ScreenToWorldPoint(Vector3.zero + Vector3.up * (insideP5Rect.height / 2 - 20) + Vector3.right * insideP5Rect.width / 2);
+        posP5.z = panels[4].transform.position.z;
+        panels[4].GetComponent<DragAndDroper>().limPos = posP5;
         panels[4].transform.position = panels[4].GetComponent<DragAndDroper>().limPos;
 
         //panels 6
@@ -164,9 +164,9 @@ public class SaveLoadManager : MonoBehaviour {
 
         // The pixel offsets here are multiplied by scaleWithResolution, unlike the fixed pixel
         // margins used for the other panels.
-        Vector3 pppP6 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width, 0, 0) + Vector3.up * (insideP6Rect.height / 2 + scaleWithResolution * -40) - Vector3.right * (insideP6Rect.width / 2 + scaleWithResolution * 100));
-        pppP6.z = panels[5].transform.position.z;
-        panels[5].GetComponent<DragAndDroper>().limPos = pppP6;
+        Vector3 posP6 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width, 0, 0) + Vector3.up * (insideP6Rect.height / 2 + scaleWithResolution * -40) - Vector3.right * (insideP6Rect.width / 2 + scaleWithResolution * 100));
+        posP6.z = panels[5].transform.position.z;
+        panels[5].GetComponent<DragAndDroper>().limPos = posP6;
         panels[5].transform.position = panels[5].GetComponent<DragAndDroper>().limPos;
 
         //panels 7
@@ -175,9 +175,9 @@ public class SaveLoadManager : MonoBehaviour {
         GameObject insideP7 = panels[6].GetComponentInChildren<DragAndDroper>().holder;
         Rect insideP7Rect = BoundsToScreenRect(insideP7.GetComponent<Collider>().bounds);
 
-        Vector3 pppP7 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width, (float)Screen.height, 0) - Vector3.up * (insideP7Rect.height / 2 + 10) - Vector3.right * (insideP7Rect.width / 2 + 10));
-        pppP7.z = panels[6].transform.position.z;
-        panels[6].GetComponent<DragAndDroper>().limPos = pppP7;
+        Vector3 posP7 = cam.ScreenToWorldPoint(new Vector3((float)Screen.width, (float)Screen.height, 0) - Vector3.up * (insideP7Rect.height / 2 + 10) - Vector3.right * (insideP7Rect.width / 2 + 10));
+        posP7.z = panels[6].transform.position.z;
+        panels[6].GetComponent<DragAndDroper>().limPos = posP7;
         panels[6].transform.position = panels[6].GetComponent<DragAndDroper>().limPos;
 
     }
@@ -394,7 +394,7 @@ public class SaveLoadManager : MonoBehaviour {
             // The order runs as follows: the states are applied first, then the derived checks
             // refresh from them.
             CustomMenu.Instance.toggleGroups[onglet].SetStatesToggles(statesTab);
-            CustomMenu.Instance.toggleGroups[onglet].UpdateAlreadyFoodToggles();
+            CustomMenu.Instance.toggleGroups[onglet].UpdateAlreadyFoundToggles();
             CustomMenu.Instance.toggleGroups[onglet].CheckNew();
             CustomMenu.Instance.toggleGroups[onglet].CheckEmpty();
         }
@@ -420,7 +420,7 @@ public class SaveLoadManager : MonoBehaviour {
         // saved.
         for (int onglet = 0; onglet < 4; onglet++)
         {
-            string mySTates = string.Empty;
+            string myStates = string.Empty;
             bool[] statesToSave = null;
             switch (onglet)
             {
@@ -439,30 +439,30 @@ public class SaveLoadManager : MonoBehaviour {
             }
             for (int i = 0; i < statesToSave.Length; i++)
             {
-                mySTates += statesToSave[i] ? "1" : "0";
+                myStates += statesToSave[i] ? "1" : "0";
                 if (i < statesToSave.Length - 1)
                 {
-                    mySTates += ",";
+                    myStates += ",";
                 }
             }
-            PlayerPrefs.SetString("StateTreasures" + onglet.ToString(), mySTates);
+            PlayerPrefs.SetString("StateTreasures" + onglet.ToString(), myStates);
         }
 
        
 
         for (int onglet = 0; onglet < 3; onglet++)
         {
-            string mySTates = string.Empty;
+            string myStates = string.Empty;
 
             for (int i = 0; i < CustomMenu.Instance.toggleGroups[onglet].myToggles.Count; i++)
             {
-                mySTates += CustomMenu.Instance.toggleGroups[onglet].myToggles[i].GetStateCode();
+                myStates += CustomMenu.Instance.toggleGroups[onglet].myToggles[i].GetStateCode();
                 if (i < CustomMenu.Instance.toggleGroups[onglet].myToggles.Count - 1)
                 {
-                    mySTates += ",";
+                    myStates += ",";
                 }
             }            
-            PlayerPrefs.SetString("StateToggles" + onglet.ToString(), mySTates);
+            PlayerPrefs.SetString("StateToggles" + onglet.ToString(), myStates);
         }
         //savePanel POsitions
         SavePanelPositions();
